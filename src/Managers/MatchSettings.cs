@@ -1,0 +1,27 @@
+using Others;
+
+namespace Managers
+{
+    /// <summary>
+    /// Match-wide options read when a match starts; the empty constructor leaves halfLength at 0
+    /// and both enums at their first members.
+    /// </summary>
+    public class MatchSettings
+    {
+        public int halfLength;
+        public Enums.Difficulty difficulty;
+        public Enums.MatchType matchType;
+
+        public MatchSettings()
+        {
+
+        }
+        public override string ToString()
+        {
+            return string.Format("Match Difficulty: " + this.difficulty.ToString()
+                + "\nHalf Length: " + this.halfLength
+                + "\nMatch Match Type: " + this.matchType.ToString()
+                );
+        }
+    }
+}
