@@ -160,7 +160,7 @@ namespace Entities
 
         public void Kick(Player.KickData data)
         {
-            if (data.ballKickType == Others.Enums.BallKickType.Pass)
+            if (data.ballKickType == Others.Enums.BallKickType.shortBall)
             {
                 // Position has y = 0, so a destination at ground height gives a flat pass. The new
                 // velocity replaces whatever the ball had.

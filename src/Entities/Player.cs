@@ -1,4 +1,3 @@
-using ThrowIn;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using Others.Enums;
 using ByTheTale.StateMachine;
 using UnityEngine;
 using States.Player;
-using Scenes.Stadium;
 using Managers;
 using System.Linq;
 
@@ -241,7 +239,7 @@ namespace Entities {
 
 					break;
 
-				case Socks.normal:
+				case Socks.normalSocks:
 
 					socksLongMesh.enabled 								= false;
 					socksNormalMesh.enabled								= true;
@@ -391,7 +389,7 @@ namespace Entities {
 			return Vector3.Magnitude(Ball.Instance.Position - team.Goal.Position) <= GameManager.Instance.MatchParameters.ballTendGoalDistance;
 		}
 
-		public bool CanPass(float minPassDistance, Vector3 direction, bool onlyPassDirectlyInFrontOfMe)
+		public bool CanPass(float minPassDistance, Vector3 direction, bool onlyPassDirectlyInFrontOfMe = true)
 		{
 			bool isPassSafe									= false;
 			float distanceToGoal 							= 0;
@@ -433,13 +431,13 @@ namespace Entities {
 							interceptRadius 								*= 0.5f;
 
 							List<Vector3> tangentPointList 					= new List<Vector3>();
-							Vector3 p1, p2;
+							Vector3 p1 = Vector3.zero, p2 = Vector3.zero;
 							// The receiver's own spot is always a candidate. The two tangent
 							// points, where the receiver could run to meet the ball, are added
 							// only when passing in any direction is allowed.
 							tangentPointList.Add(team.Players[i].Position);
 
-							if(Utilities.GetTangentPoints(team.Players[i].Position, interceptRadius, Position, out p1, out p2)) // if there are tangent points
+							if(Utilities.GetTangentPoints(team.Players[i].Position, interceptRadius, Position, ref p1, ref p2)) // if there are tangent points
 							{
 								if(!onlyPassDirectlyInFrontOfMe)
 								{
@@ -994,7 +992,7 @@ namespace Entities {
 				socksShortMesh.enabled											= true;
 				break;
 
-			case Socks.normal:
+			case Socks.normalSocks:
 				socksLongMesh.enabled 											= false;
 				socksNormalMesh.enabled											= true;
 				socksShortMesh.enabled											= false;

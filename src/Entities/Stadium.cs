@@ -6,7 +6,7 @@ using ByTheTale.StateMachine;
 using static ByTheTale.StateMachine.State;
 
 using Managers;
-using Others.Utilities;
+using static Others.Utilities;
 using Others.Enums;
 using States.Stadium;
 

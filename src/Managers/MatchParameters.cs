@@ -1,5 +1,5 @@
 using UnityEngine;
-using Others.Utilities;
+using static Others.Utilities;
 
 // this file defines the variable pieces that drive all the behaviour of the game.
 // the file is divided up into classes of similar items to make viewing it easier.

@@ -1,4 +1,5 @@
 using Others;
+using Enums = Others.Enums;
 using System;
 
 namespace Managers

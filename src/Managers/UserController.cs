@@ -3,7 +3,7 @@ using Others;
 using States.Player;
 using UnityEngine;
 using UnityEngine.UI;
-using static Others.Enums;
+using Others.Enums;
 
 namespace Managers
 {

@@ -2,7 +2,8 @@ using Entities;
 using Managers;
 using States.Player;
 using UnityEngine;
-using static Others.Enums;
+using Others.Enums;
+using Tackle = Others.Enums.Tackle;
 
 namespace Others
 {

@@ -4,7 +4,7 @@ namespace Others
     /// Shared game enums; members with no set value are numbered from 0 in order, so inserting or
     /// reordering entries changes any stored or serialized values.
     /// </summary>
-    public class Enums
+    namespace Enums
     {
         public enum Attack
         {

@@ -1,5 +1,6 @@
 using Managers;
 using Others;
+using Enums = Others.Enums;
 using UnityEngine;
 
 namespace States.GameManager

@@ -1,5 +1,6 @@
 using Managers;
 using Others;
+using Enums = Others.Enums;
 using UnityEngine;
 
 namespace States.GameManager
@@ -21,7 +22,7 @@ namespace States.GameManager
 
             // Exactly one checkmark is shown per group; the "aboveNormal" toggle stands for hard
             // difficulty.
-            if (owner.Settings.difficulty == Enums.Difficulty.belowNormal)
+            if (owner.Settings.difficulty == Enums.Difficulty.easy)
             {
                 GUIManager.Instance.SettingUI.difficultyToggles.aboveNormal.cherkmark.gameObject.SetActive(false);
                 GUIManager.Instance.SettingUI.difficultyToggles.belowNormal.cherkmark.gameObject.SetActive(true);

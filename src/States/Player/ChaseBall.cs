@@ -7,6 +7,9 @@ using ByTheTale.StateMachine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+    using GameManager = Managers.GameManager;
+
     /// <summary>
     /// State for the player of its team nearest the ball when neither side holds it, or when the
     /// opponents hold it. Computer players steer straight to the ball, while human players steer by

@@ -7,6 +7,9 @@ using ByTheTale.StateMachine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+    using GameManager = Managers.GameManager;
+
     /// <summary>
     /// State for a player that owns the ball or is closing on it to take it. inControlOfBall
     /// separates dribbling from still approaching a loose ball.

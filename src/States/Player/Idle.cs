@@ -7,6 +7,9 @@ using ByTheTale.StateMachine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+    using GameManager = Managers.GameManager;
+
     /// <summary>
     /// Default state. It sends the player to chase, take control, tend goal or return to its home
     /// position, depending on who holds the ball.

@@ -5,6 +5,8 @@ using ByTheTale.StateMachine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+
     /// <summary>
     /// State for the keeper moving to block a kick. It heads for the point on the ball's path that
     /// is closest to the keeper.

@@ -6,6 +6,9 @@ using ByTheTale.StateMachine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+    using GameManager = Managers.GameManager;
+
     /// <summary>
     /// State for the kick itself. The ball is kept at the player's feet until the player faces the
     /// destination, and only then is it released.

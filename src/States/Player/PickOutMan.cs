@@ -6,6 +6,9 @@ using Managers;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+    using GameManager = Managers.GameManager;
+
     /// <summary>
     /// State for marking the opponent ManToMark. The marker stands on the line between that man and
     /// its own goal.

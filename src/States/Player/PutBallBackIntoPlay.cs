@@ -6,6 +6,9 @@ using UnityEngine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+    using GameManager = Managers.GameManager;
+
     /*  Whenever a keeper starts a goal kick, they start the process towards putting the ball back into play
         This involves steering towards the ball, finding a player with whom to pass the ball to and kicking the ball
         A similar process is used when a throw in is being taken, the main differences being that the target to steer towards is 

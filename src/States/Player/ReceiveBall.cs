@@ -5,6 +5,8 @@ using UnityEngine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+
     public class ReceiveBall : State
     {
         public Entities.Player owner

@@ -6,6 +6,8 @@ using UnityEngine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+
     /// <summary>
     /// Player state to return to homebase
     /// </summary>
@@ -50,7 +52,7 @@ namespace States.Player
                 {
                     // With the team in possession, the player chases only if no one is receiving a
                     // pass. A goalkeeper never leaves for the ball from this state.
-                    if (owner.Team.ReceivingPlayer == null && owner == owner.Team.ClosestPlayerToBall && !Stadium.Instance.KeeperHasBall && owner.matchRole != MatchRole.goalKeeper)
+                    if (owner.Team.ReceivingPlayer == null && owner == owner.Team.ClosestPlayerToBall && !Stadium.Instance.KeeperHasBall && owner.matchRole != Role.gk)
                     {
                         machine.ChangeState<ChaseBall>();
                         return;
@@ -58,7 +60,7 @@ namespace States.Player
                 }
                 else
                 {
-                    if (owner == owner.Team.ClosestPlayerToBall && !Stadium.Instance.KeeperHasBall && owner.matchRole != MatchRole.goalKeeper)
+                    if (owner == owner.Team.ClosestPlayerToBall && !Stadium.Instance.KeeperHasBall && owner.matchRole != Role.gk)
                     {
                         machine.ChangeState<ChaseBall>();
                         return;

@@ -6,6 +6,8 @@ using UnityEngine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+
     /// <summary>
     /// When an opposition player has the ball and a team mate is chasing it down,
     /// I head towards a support spot for the chasing player

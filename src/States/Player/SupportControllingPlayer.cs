@@ -5,6 +5,8 @@ using UnityEngine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+
     /// <summary>
     /// When someone on our team has the ball and I am not the closestplayerToball, then 
     /// I go and head towards the SupportSpot to support the person with the ball

@@ -6,6 +6,8 @@ using Managers;
 
 namespace States.Player
 {
+    using GameManager = Managers.GameManager;
+
     public class Tackle : State
     {
         private bool hasExited;

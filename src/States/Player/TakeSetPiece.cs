@@ -6,6 +6,8 @@ using UnityEngine;
 
 namespace States.Player
 {
+    using GameManager = Managers.GameManager;
+
     public class TakeSetPiece : State
     {
         private bool canPass;

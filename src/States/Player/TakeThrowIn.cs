@@ -6,6 +6,9 @@ using UnityEngine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+    using GameManager = Managers.GameManager;
+
     public class TakeThrowIn : State
     {
         private bool canPutBallBackIntoPlay;

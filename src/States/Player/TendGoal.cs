@@ -6,6 +6,9 @@ using UnityEngine;
 
 namespace States.Player
 {
+    using Stadium = Entities.Stadium;
+    using GameManager = Managers.GameManager;
+
     /// <summary>
     /// The goalkeeper player basically tends his goal
     /// </summary>

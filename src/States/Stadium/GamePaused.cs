@@ -3,6 +3,7 @@ using ByTheTale.StateMachine;
 using Managers;
 
 namespace States.Stadium {
+	using GameManager = Managers.GameManager;
 	
 	/// <summary>
 	/// Freezes the game and fills the pause menu with time, score, statistics and squad lists.

@@ -5,6 +5,7 @@ using Others.Enums;
 using Entities;
 
 namespace States.Stadium {
+	using GameManager = Managers.GameManager;
 	
 	/// <summary>
 	/// Pre-match screen: sets up period state and settings, wires the players on a first load, then

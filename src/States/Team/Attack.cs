@@ -3,13 +3,14 @@ using ByTheTale.StateMachine;
 using Entities;
 using Managers;
 using Others.Enums;
-using Others.Extensions;
-using Helper = Others.Helpers.Helper;
 using States.Player;
 
 
 namespace States.Team
 {
+	using Stadium = Entities.Stadium;
+	using GameManager = Managers.GameManager;
+
 	/// <summary>
 	/// Team-level attacking state. Each tick it places the three formation roots (defenders,
 	/// midfielders, attackers) along the goal's forward axis, then copies each player's in-game

@@ -1,14 +1,14 @@
 using ByTheTale.StateMachine;
 using Entities;
 using Others.Enums;
-using Others.Extensions;
-using Helper = Others.Helpers.Helper;
 using States.Player;
 using UnityEngine;
 using Managers;
 
 namespace States.Team
 {
+    using Stadium = Entities.Stadium;
+
     /// <summary>
     /// Corner-kick setup for the attacking team. Players are snapped to authored spots, and the
     /// taker starts the kick after a delay or on button press.

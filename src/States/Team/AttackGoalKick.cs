@@ -1,14 +1,14 @@
 using ByTheTale.StateMachine;
 using Entities;
 using Others.Enums;
-using Others.Extensions;
-using Helper = Others.Helpers.Helper;
 using States.Player;
 using UnityEngine;
 using Managers;
 
 namespace States.Team
 {
+    using Stadium = Entities.Stadium;
+
     /// <summary>
     /// Goal-kick setup. The team takes the same fixed 30/10/15 shape as the keeper-has-ball case in
     /// Attack, and the goalkeeper restarts play after 3 seconds or on button press.

@@ -1,18 +1,17 @@
 using ByTheTale.StateMachine;
 using Entities;
 using Others.Enums;
-using Others.Extensions;
-using Helper = Others.Helpers.Helper;
 using States.Player;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Managers;
 using States.Team;
-using Stadium = Entities.Stadium;
 
 namespace States.Team
 {
+    using Stadium = Entities.Stadium;
+
     /// <summary>
     /// Throw-in setup. The nearest outfield player takes the throw, and three teammates are moved
     /// to support spots around it.

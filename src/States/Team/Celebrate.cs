@@ -3,8 +3,6 @@ using ByTheTale.StateMachine;
 using Entities;
 using Managers;
 using Others.Enums;
-using Others.Extensions;
-using Helper = Others.Helpers.Helper;
 using States.Player;
 
 

@@ -6,6 +6,10 @@ using ByTheTale.StateMachine;
 
 namespace States.Team
 {
+	using Stadium = Entities.Stadium;
+	using GameManager = Managers.GameManager;
+	using Player = Entities.Player;
+
 	/// <summary>
 	/// Team state that pushes the three formation roots (attackers, midfielders, defenders) along
 	/// the pitch each frame while the other side has the ball, and restores them on exit.
@@ -87,7 +91,7 @@ namespace States.Team
 					owner.Formation.defendersRootRegionsRoot.transform.position = owner.CalculatePositionZValue(GameManager.Instance.MatchParameters.formationTacticsParameters.formationTacticsComponentDistances.deepDefendingComponentParameters.midfieldersAndDefendersDistance, min, max, owner.Formation.midfieldersRootRegionsRoot.transform.position, owner.Opponents.Goal.transform.forward);
 				}
 
-				else if(owner.Defence == Defence.medium) {
+				else if(owner.Defence == Defence.normal) {
 					owner.CalculateFormationZValues(GameManager.Instance.MatchParameters.formationTacticsParameters.defendingParameters.normalParameters.attackingPlayersRoot.min, GameManager.Instance.MatchParameters.formationTacticsParameters.defendingParameters.normalParameters.attackingPlayersRoot.max, ref min, ref max, owner.Goal.Position, owner.Goal.transform.forward, owner.Side);
 					owner.Formation.attackersRoot.transform.position = owner.CalculatePositionZValue(GameManager.Instance.MatchParameters.formationTacticsParameters.formationTacticsComponentDistances.normalDefendingComponentParameters.ballAndAttackersDistance, min, max, Ball.Instance.Position, owner.Opponents.Goal.transform.forward);
 					owner.CalculateFormationZValues(GameManager.Instance.MatchParameters.formationTacticsParameters.defendingParameters.normalParameters.midfieldersPlayersRoot.min, GameManager.Instance.MatchParameters.formationTacticsParameters.defendingParameters.normalParameters.midfieldersPlayersRoot.max, ref min, ref max, owner.Goal.Position, owner.Goal.transform.forward, owner.Side);

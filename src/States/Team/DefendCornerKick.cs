@@ -6,6 +6,9 @@ using ByTheTale.StateMachine;
 
 namespace States.Team
 {
+	using Stadium = Entities.Stadium;
+	using Player = Entities.Player;
+
 	/// <summary>
 	/// Places the team on the defending corner layout and hands over to Defend once play resumes.
 	/// </summary>

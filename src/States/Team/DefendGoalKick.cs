@@ -6,6 +6,9 @@ using ByTheTale.StateMachine;
 
 namespace States.Team
 {
+	using Stadium = Entities.Stadium;
+	using Player = Entities.Player;
+
 	/// <summary>
 	/// Sets a fixed set-piece shape for defending a goal kick, then returns to Defend when play
 	/// resumes.

@@ -8,6 +8,9 @@ using ByTheTale.StateMachine;
 
 namespace States.Team
 {
+	using Stadium = Entities.Stadium;
+	using Player = Entities.Player;
+
 	/// <summary>
 	/// Places three outfield players on lines from the ball's last position, before the throw,
 	/// toward the own goal, the center spot and the opposing goal.

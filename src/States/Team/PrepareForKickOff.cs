@@ -7,6 +7,9 @@ using UnityEngine;
 
 namespace States.Team
 {
+	using Stadium = Entities.Stadium;
+	using Player = Entities.Player;
+
 	public class PrepareForKickOff : State
 	{
 		/// <summary>

@@ -1,0 +1,560 @@
+// Stand-in for the Unity engine's physics: UnityEngine.Rigidbody, Collider, SphereCollider, CapsuleCollider,
+// BoxCollider, Collision, RaycastHit, Physics, LayerMask and ForceMode (plain, for running the game's scripts on .NET):
+// bodies move by their velocity with gravity, rest on static colliders, and overlaps send trigger/collision messages.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+
+    public class Rigidbody : Component
+    {
+        [SerializeField] float m_Mass = 1f;
+        [SerializeField] float m_Drag;
+        [SerializeField] float m_AngularDrag = 0.05f;
+        [SerializeField] bool m_UseGravity = true;
+        [SerializeField] bool m_IsKinematic;
+
+        Vector3 force, acceleration, velocityChange;
+        bool hasMovePosition, hasMoveRotation;
+        Vector3 movePosition;
+        Quaternion moveRotation;
+
+        public float mass { get => m_Mass; set => m_Mass = Mathf.Max(value, 1e-7f); }
+        public float drag { get => m_Drag; set => m_Drag = value; }
+        public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
+        public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+
+        // Applied at the next physics step.
+        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: force += f; break;
+                case ForceMode.Acceleration: acceleration += f; break;
+                case ForceMode.Impulse: velocityChange += f / mass; break;
+                case ForceMode.VelocityChange: velocityChange += f; break;
+            }
+        }
+
+        // Moves the body to the position at the next physics step.
+        public void MovePosition(Vector3 p)
+        {
+            movePosition = p;
+            hasMovePosition = true;
+        }
+
+        public void MoveRotation(Quaternion r)
+        {
+            moveRotation = r;
+            hasMoveRotation = true;
+        }
+
+        internal void Integrate(float dt)
+        {
+            if (hasMovePosition)
+                transform.position = movePosition;
+            if (hasMoveRotation)
+                transform.rotation = moveRotation;
+            hasMovePosition = hasMoveRotation = false;
+            if (!isKinematic)
+            {
+                Vector3 v = velocity + velocityChange + (force / mass + acceleration) * dt;
+                if (useGravity)
+                    v += Physics.gravity * dt;
+                velocity = v * Mathf.Max(0f, 1f - drag * dt);
+                angularVelocity *= Mathf.Max(0f, 1f - m_AngularDrag * dt);
+                transform.position += velocity * dt;
+                float w = angularVelocity.magnitude;
+                if (w > 1e-6f)
+                    transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, angularVelocity / w) * transform.rotation;
+            }
+            force = acceleration = velocityChange = Vector3.zero;
+        }
+    }
+
+    public abstract class Collider : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        [SerializeField] bool m_IsTrigger;
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+
+        // The Rigidbody on this object or the nearest one above it.
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    Rigidbody rb = t.GetComponent<Rigidbody>();
+                    if (rb != null)
+                        return rb;
+                }
+                return null;
+            }
+        }
+
+        internal float MaxScale
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+            }
+        }
+
+        // Sphere and capsule: a segment swept by a radius, in world space.
+        internal virtual bool Segment(out Vector3 a, out Vector3 b, out float r)
+        {
+            a = b = Vector3.zero;
+            r = 0f;
+            return false;
+        }
+
+        // The distance along the ray where it enters this collider, if it does (not from inside).
+        internal abstract bool Ray(Vector3 origin, Vector3 dir, out float t, out Vector3 normal);
+    }
+
+    public class SphereCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] float m_Radius = 0.5f;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
+
+        internal override bool Segment(out Vector3 a, out Vector3 b, out float r)
+        {
+            a = b = transform.TransformPoint(m_Center);
+            r = m_Radius * MaxScale;
+            return true;
+        }
+
+        internal override bool Ray(Vector3 origin, Vector3 dir, out float t, out Vector3 normal)
+        {
+            Segment(out Vector3 c, out _, out float r);
+            return Physics.RaySphere(origin, dir, c, r, out t, out normal);
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] float m_Radius = 0.5f;
+        [SerializeField] float m_Height = 2f;
+        [SerializeField] int m_Direction = 1;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
+        public float height { get => m_Height; set => m_Height = value; }
+        public int direction { get => m_Direction; set => m_Direction = value; }
+
+        internal override bool Segment(out Vector3 a, out Vector3 b, out float r)
+        {
+            Vector3 axis = m_Direction == 0 ? Vector3.right : m_Direction == 2 ? Vector3.forward : Vector3.up;
+            Vector3 s = transform.lossyScale;
+            float axisScale = Mathf.Abs(m_Direction == 0 ? s.x : m_Direction == 2 ? s.z : s.y);
+            r = m_Radius * MaxScale;
+            float half = Mathf.Max(0f, m_Height * axisScale * 0.5f - r);
+            Vector3 c = transform.TransformPoint(m_Center), w = transform.rotation * axis;
+            a = c - w * half;
+            b = c + w * half;
+            return true;
+        }
+
+        internal override bool Ray(Vector3 origin, Vector3 dir, out float t, out Vector3 normal)
+        {
+            Segment(out Vector3 a, out Vector3 b, out float r);
+            normal = Vector3.zero;
+            t = float.PositiveInfinity;
+            if ((origin - Physics.ClosestOnSegment(a, b, origin)).sqrMagnitude < r * r)
+                return false;
+            if (Physics.RaySphere(origin, dir, a, r, out float ta, out Vector3 na)) { t = ta; normal = na; }
+            if (Physics.RaySphere(origin, dir, b, r, out float tb, out Vector3 nb) && tb < t) { t = tb; normal = nb; }
+            // the side: distance to the axis line equals r
+            Vector3 axis = b - a;
+            float len = axis.magnitude;
+            if (len > 1e-6f)
+            {
+                axis /= len;
+                Vector3 o = origin - a, d = dir - axis * Vector3.Dot(dir, axis), oo = o - axis * Vector3.Dot(o, axis);
+                float qa = Vector3.Dot(d, d), qb = 2f * Vector3.Dot(oo, d), qc = Vector3.Dot(oo, oo) - r * r;
+                float disc = qb * qb - 4f * qa * qc;
+                if (qa > 1e-9f && disc >= 0f)
+                {
+                    float tc = (-qb - Mathf.Sqrt(disc)) / (2f * qa);
+                    float along = Vector3.Dot(o + dir * tc, axis);
+                    if (tc >= 0f && along >= 0f && along <= len && tc < t)
+                    {
+                        t = tc;
+                        Vector3 p = origin + dir * tc;
+                        normal = (p - (a + axis * along)).normalized;
+                    }
+                }
+            }
+            return !float.IsPositiveInfinity(t);
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] Vector3 m_Size = Vector3.one;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Size; set => m_Size = value; }
+
+        internal Vector3 WorldCenter => transform.TransformPoint(m_Center);
+        internal Vector3 Half
+        {
+            get
+            {
+                Vector3 s = Vector3.Scale(m_Size, transform.lossyScale) * 0.5f;
+                return new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+            }
+        }
+
+        internal Vector3 ToLocal(Vector3 p) => Quaternion.Inverse(transform.rotation) * (p - WorldCenter);
+
+        internal Vector3 Clamp(Vector3 local)
+        {
+            Vector3 h = Half;
+            return new Vector3(Mathf.Clamp(local.x, -h.x, h.x), Mathf.Clamp(local.y, -h.y, h.y), Mathf.Clamp(local.z, -h.z, h.z));
+        }
+
+        internal override bool Ray(Vector3 origin, Vector3 dir, out float t, out Vector3 normal)
+        {
+            Vector3 o = ToLocal(origin), d = Quaternion.Inverse(transform.rotation) * dir, h = Half;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            int axis = -1;
+            float sign = 0f;
+            for (int i = 0; i < 3; i++)
+            {
+                float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z, hi = i == 0 ? h.x : i == 1 ? h.y : h.z;
+                if (Mathf.Abs(di) < 1e-9f)
+                {
+                    if (oi < -hi || oi > hi)
+                    {
+                        t = 0f;
+                        normal = Vector3.zero;
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (-hi - oi) / di, t2 = (hi - oi) / di;
+                float near = Mathf.Min(t1, t2);
+                if (near > tmin)
+                {
+                    tmin = near;
+                    axis = i;
+                    sign = di > 0f ? -1f : 1f;
+                }
+                tmax = Mathf.Min(tmax, Mathf.Max(t1, t2));
+            }
+            t = tmin;
+            Vector3 n = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
+            normal = transform.rotation * (n * sign);
+            return axis >= 0 && tmin >= 0f && tmin <= tmax;
+        }
+    }
+
+    public class Collision
+    {
+        internal Collision(Collider other)
+        {
+            collider = other;
+        }
+
+        public Collider collider { get; }
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+        public Rigidbody rigidbody => collider.attachedRigidbody;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public float distance { get; internal set; }
+        public Collider collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
+        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
+    }
+
+    public struct LayerMask
+    {
+        // Layer names by index; the rest are unnamed.
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Ground" };
+
+        int m_Mask;
+
+        public int value { get => m_Mask; set => m_Mask = value; }
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+        public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
+
+        public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
+        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string n in layerNames)
+            {
+                int layer = NameToLayer(n);
+                if (layer >= 0)
+                    mask |= 1 << layer;
+            }
+            return mask;
+        }
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~(1 << 2);
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        internal static void Reset()
+        {
+            touching.Clear();
+            gravity = new Vector3(0f, -9.81f, 0f);
+        }
+
+        // The nearest collider (trigger or not) on the layers of the mask that the ray enters within maxDistance.
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            hitInfo = default;
+            Vector3 dir = direction.normalized;
+            if (dir.sqrMagnitude == 0f)
+                return false;
+            bool hit = false;
+            foreach (Collider c in LiveColliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0)
+                    continue;
+                if (c.Ray(origin, dir, out float t, out Vector3 n) && t <= maxDistance && (!hit || t < hitInfo.distance))
+                {
+                    hit = true;
+                    hitInfo = new RaycastHit { point = origin + dir * t, normal = n, distance = t, collider = c };
+                }
+            }
+            return hit;
+        }
+
+        static List<Collider> LiveColliders() =>
+            EngineHost.SceneComponents<Collider>().Where(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy).ToList();
+
+        // One fixed step: move the bodies, rest them on static colliders, then send the trigger and collision
+        // messages of the pairs that touch.
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody rb in EngineHost.SceneComponents<Rigidbody>().Where(r => !r.destroyed && r.gameObject.activeInHierarchy).ToList())
+                rb.Integrate(dt);
+
+            List<Collider> colliders = LiveColliders();
+            List<(Collider c, Rigidbody rb)> all = colliders.Select(c => (c, c.attachedRigidbody)).ToList();
+            foreach ((Collider c, Rigidbody rb) in all)
+            {
+                if (rb == null || rb.isKinematic || c.isTrigger)
+                    continue;
+                foreach ((Collider s, Rigidbody srb) in all)
+                    if (srb == null && !s.isTrigger && Contact(c, s, out Vector3 n, out float depth) && depth > 0f)
+                    {
+                        rb.transform.position += n * depth;
+                        float into = Vector3.Dot(rb.velocity, n);
+                        if (into < 0f)
+                            rb.velocity -= n * into;
+                    }
+            }
+
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < all.Count; i++)
+                for (int j = i + 1; j < all.Count; j++)
+                {
+                    (Collider a, Rigidbody ra) = all[i];
+                    (Collider b, Rigidbody rb) = all[j];
+                    if ((ra == null && rb == null) || ra == rb)
+                        continue;
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    bool dynamic = (ra != null && !ra.isKinematic) || (rb != null && !rb.isKinematic);
+                    if ((trigger || dynamic) && Contact(a, b, out _, out _))
+                    {
+                        (Collider, Collider) pair = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
+                        now.Add(pair);
+                        Notify(pair, touching.Contains(pair) ? "Stay" : "Enter");
+                    }
+                }
+            foreach ((Collider, Collider) pair in touching)
+                if (!now.Contains(pair) && Alive(pair.Item1) && Alive(pair.Item2))
+                    Notify(pair, "Exit");
+            touching = now;
+        }
+
+        static bool Alive(Collider c) => c != null && c.enabled && c.gameObject.activeInHierarchy && c.gameObject.InScene;
+
+        // Each side gets the message about the other: OnTrigger*(Collider) if either is a trigger, else
+        // OnCollision*(Collision). Scripts receive them even when disabled, as in Unity.
+        static void Notify((Collider a, Collider b) pair, string phase)
+        {
+            bool trigger = pair.a.isTrigger || pair.b.isTrigger;
+            foreach ((Collider self, Collider other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
+                foreach (MonoBehaviour mb in self.gameObject.GetComponents<MonoBehaviour>())
+                    if (mb.awoken && !mb.destroyed && self.gameObject.activeInHierarchy)
+                        EngineHost.Send(mb, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)other : new Collision(other));
+        }
+
+        // Shapes this close count as touching, so a body resting on the ground stays in contact.
+        const float Skin = 1e-3f;
+
+        // Whether two colliders touch; if so the normal (pointing from b to a) and the depth to push a out of b
+        // (negative when they only touch within the skin).
+        internal static bool Contact(Collider a, Collider b, out Vector3 normal, out float depth)
+        {
+            normal = Vector3.up;
+            depth = 0f;
+            bool sa = a.Segment(out Vector3 a0, out Vector3 a1, out float ar), sb = b.Segment(out Vector3 b0, out Vector3 b1, out float br);
+            if (sa && sb)
+            {
+                ClosestBetweenSegments(a0, a1, b0, b1, out Vector3 pa, out Vector3 pb);
+                return Separate(pa - pb, ar + br, out normal, out depth);
+            }
+            if (sa || sb)
+            {
+                bool aIsBox = !sa;
+                BoxCollider box = (BoxCollider)(aIsBox ? a : b);
+                bool hit = SegmentBox(aIsBox ? b0 : a0, aIsBox ? b1 : a1, aIsBox ? br : ar, box, out normal, out depth);
+                if (aIsBox)
+                    normal = -normal;
+                return hit;
+            }
+            return BoxBox((BoxCollider)a, (BoxCollider)b, out normal, out depth);
+        }
+
+        static bool Separate(Vector3 d, float radius, out Vector3 normal, out float depth)
+        {
+            float dist = d.magnitude;
+            normal = dist > 1e-6f ? d / dist : Vector3.up;
+            depth = radius - dist;
+            return dist < radius + Skin;
+        }
+
+        internal static Vector3 ClosestOnSegment(Vector3 a, Vector3 b, Vector3 p)
+        {
+            Vector3 ab = b - a;
+            float len = ab.sqrMagnitude;
+            return len < 1e-12f ? a : a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / len);
+        }
+
+        static void ClosestBetweenSegments(Vector3 p1, Vector3 q1, Vector3 p2, Vector3 q2, out Vector3 c1, out Vector3 c2)
+        {
+            Vector3 d1 = q1 - p1, d2 = q2 - p2, r = p1 - p2;
+            float a = Vector3.Dot(d1, d1), e = Vector3.Dot(d2, d2), f = Vector3.Dot(d2, r);
+            float s, t;
+            if (a < 1e-12f && e < 1e-12f)
+                s = t = 0f;
+            else if (a < 1e-12f)
+            {
+                s = 0f;
+                t = Mathf.Clamp01(f / e);
+            }
+            else
+            {
+                float c = Vector3.Dot(d1, r);
+                if (e < 1e-12f)
+                {
+                    t = 0f;
+                    s = Mathf.Clamp01(-c / a);
+                }
+                else
+                {
+                    float b = Vector3.Dot(d1, d2), denom = a * e - b * b;
+                    s = denom > 1e-12f ? Mathf.Clamp01((b * f - c * e) / denom) : 0f;
+                    t = (b * s + f) / e;
+                    if (t < 0f) { t = 0f; s = Mathf.Clamp01(-c / a); }
+                    else if (t > 1f) { t = 1f; s = Mathf.Clamp01((b - c) / a); }
+                }
+            }
+            c1 = p1 + d1 * s;
+            c2 = p2 + d2 * t;
+        }
+
+        // A swept sphere against a box: the normal points from the box to the segment.
+        static bool SegmentBox(Vector3 a, Vector3 b, float r, BoxCollider box, out Vector3 normal, out float depth)
+        {
+            Vector3 la = box.ToLocal(a), lb = box.ToLocal(b);
+            Vector3 onSeg = (la + lb) * 0.5f, onBox = box.Clamp(onSeg);
+            for (int i = 0; i < 20; i++)
+            {
+                onSeg = ClosestOnSegment(la, lb, onBox);
+                onBox = box.Clamp(onSeg);
+            }
+            Vector3 d = onSeg - onBox;
+            if (d.sqrMagnitude > 1e-12f)
+            {
+                bool hit = Separate(d, r, out Vector3 n, out depth);
+                normal = box.transform.rotation * n;
+                return hit;
+            }
+            // the segment reaches inside: out through the nearest face
+            Vector3 h = box.Half;
+            float[] pen = { h.x - Mathf.Abs(onSeg.x), h.y - Mathf.Abs(onSeg.y), h.z - Mathf.Abs(onSeg.z) };
+            int axis = pen[1] <= pen[0] && pen[1] <= pen[2] ? 1 : pen[0] <= pen[2] ? 0 : 2;
+            float sign = (axis == 0 ? onSeg.x : axis == 1 ? onSeg.y : onSeg.z) >= 0f ? 1f : -1f;
+            Vector3 local = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
+            normal = box.transform.rotation * (local * sign);
+            depth = pen[axis] + r;
+            return true;
+        }
+
+        // Separating axes of two oriented boxes; the normal points from b to a.
+        static bool BoxBox(BoxCollider a, BoxCollider b, out Vector3 normal, out float depth)
+        {
+            Quaternion qa = a.transform.rotation, qb = b.transform.rotation;
+            Vector3[] ax = { qa * Vector3.right, qa * Vector3.up, qa * Vector3.forward };
+            Vector3[] bx = { qb * Vector3.right, qb * Vector3.up, qb * Vector3.forward };
+            Vector3 ha = a.Half, hb = b.Half, d = a.WorldCenter - b.WorldCenter;
+            List<Vector3> axes = ax.Concat(bx).ToList();
+            foreach (Vector3 u in ax)
+                foreach (Vector3 v in bx)
+                    axes.Add(Vector3.Cross(u, v));
+            normal = Vector3.up;
+            depth = float.PositiveInfinity;
+            foreach (Vector3 raw in axes)
+            {
+                if (raw.sqrMagnitude < 1e-8f)
+                    continue;
+                Vector3 l = raw.normalized;
+                float ra = ha.x * Mathf.Abs(Vector3.Dot(ax[0], l)) + ha.y * Mathf.Abs(Vector3.Dot(ax[1], l)) + ha.z * Mathf.Abs(Vector3.Dot(ax[2], l));
+                float rb = hb.x * Mathf.Abs(Vector3.Dot(bx[0], l)) + hb.y * Mathf.Abs(Vector3.Dot(bx[1], l)) + hb.z * Mathf.Abs(Vector3.Dot(bx[2], l));
+                float dist = Vector3.Dot(d, l), overlap = ra + rb - Mathf.Abs(dist);
+                if (overlap <= -Skin)
+                    return false;
+                if (overlap < depth)
+                {
+                    depth = overlap;
+                    normal = dist >= 0f ? l : -l;
+                }
+            }
+            return true;
+        }
+
+        internal static bool RaySphere(Vector3 origin, Vector3 dir, Vector3 c, float r, out float t, out Vector3 normal)
+        {
+            Vector3 o = origin - c;
+            float b = Vector3.Dot(o, dir), cc = Vector3.Dot(o, o) - r * r, disc = b * b - cc;
+            t = -b - Mathf.Sqrt(Mathf.Max(disc, 0f));
+            normal = (origin + dir * t - c).normalized;
+            return cc > 0f && disc >= 0f && t >= 0f;
+        }
+    }
+}
