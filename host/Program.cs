@@ -142,14 +142,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The screen as a text: the active panels, then every active Text with its path, the
-        /// shown checkmarks, toggles, images and locked buttons.
+        /// The screen as a text: the active panels, the sounds playing, then every active Text with
+        /// its path, the shown checkmarks, toggles, images and locked buttons.
         /// </summary>
         public static string Show()
         {
             List<string> lines = new List<string>();
             List<GameObject> active = EngineHost.SceneObjects().Where(o => o.activeInHierarchy).ToList();
             lines.Add("panels: " + string.Join(", ", active.Where(o => Panels.Contains(o.tag)).Select(o => o.name)));
+            lines.Add("sounds: " + string.Join(", ", active.SelectMany(o => o.GetComponents<AudioSource>()).Where(s => s.isPlaying).Select(s => s.clip.name)));
             foreach (GameObject go in active)
             {
                 string path = Path(go.transform);
