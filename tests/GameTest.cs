@@ -57,7 +57,7 @@ namespace Tests
         /// From the main menu through sides (player one on the given side, or none) and teams
         /// into a match, past its load screen.
         /// </summary>
-        protected void StartMatch(string playerOneSide = "None")
+        protected void StartMatch(string playerOneSide = "No")
         {
             Run("call GameManager ChangeStateToSelectSides", "call GameManager PlayerSelect" + playerOneSide + "Side 1",
                 "call GameManager ChangeStateToSelectTeams", "call GameManager ChangeStateToGameOn", "wait 1.5", "press Submit", "wait 0.5");
