@@ -44,7 +44,7 @@ namespace UnityEngine
     }
 
     // Loads from the Resources folder shipped next to the program: a placeholder asset when a file of that path
-    // (any extension, any letter case) exists.
+    // (any extension, any letter case) exists; else null, as for a null or empty path.
     public static class Resources
     {
         public static Object Load(string path) => Load(path, typeof(Object));
@@ -52,6 +52,8 @@ namespace UnityEngine
 
         static Object Load(string path, Type type)
         {
+            if (string.IsNullOrEmpty(path))
+                return null;
             string dir = Path.Combine(AppContext.BaseDirectory, "Resources");
             string[] parts = path.Split('/');
             for (int i = 0; i < parts.Length - 1 && dir != null; i++)
