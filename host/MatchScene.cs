@@ -333,7 +333,9 @@ namespace Host
                 bottomRight = Child(points, "BottomRight", HalfWidth, 0, -HalfLength),
             };
 
-            Transform ballT = Child(root, "Ball", 0, BallRadius, 0);
+            // The ball's pivot is at its bottom (the scripts set Ball.Position at y = 0, and Ball's friction
+            // ray starts one radius above the pivot and reaches 0.05 below the sphere).
+            Transform ballT = Child(root, "Ball", 0, 0, 0);
             GameObject ballGo = ballT.gameObject;
             ballGo.tag = "Ball";
             Rigidbody ballBody = ballGo.AddComponent<Rigidbody>();
@@ -342,7 +344,8 @@ namespace Host
             ballBody.isKinematic = false;
             SphereCollider ballSphere = ballGo.AddComponent<SphereCollider>();
             ballSphere.radius = BallRadius;
-            Transform ballMesh = Child(ballT, "Mesh", 0, 0, 0);
+            ballSphere.center = new Vector3(0, BallRadius, 0);
+            Transform ballMesh = Child(ballT, "Mesh", 0, BallRadius, 0);
             ballMesh.gameObject.AddComponent<MeshRenderer>();
             Ball ball = ballGo.AddComponent<Ball>();
             ball.ballMesh = ballMesh.gameObject;

@@ -85,7 +85,17 @@ namespace Host
                 ParameterInfo[] parameters = info.GetParameters();
                 object[] values = new object[args.Length];
                 for (int i = 0; i < args.Length; i++)
-                    values[i] = Argument(args[i], parameters[i].ParameterType);
+                {
+                    Type type = parameters[i].ParameterType;
+                    GameObject blocker = type == typeof(int) || type == typeof(bool) || type == typeof(string) ? null : Blocker(Find(args[i]));
+                    if (blocker != null)
+                    {
+                        // The click lands on the blocker: nothing is clicked or called.
+                        Console.WriteLine("blocked: " + args[i] + " is covered by " + blocker.name);
+                        return;
+                    }
+                    values[i] = Argument(args[i], type);
+                }
                 info.Invoke(receiver, values);
                 return;
             }
@@ -103,6 +113,26 @@ namespace Host
             if (toggle != null)
                 Click(toggle);
             return go.GetComponent(type);
+        }
+
+        /// <summary>
+        /// The shown click blocker that covers a control: one drawn over it, a later sibling of
+        /// the control or of one of its parents, named ...ClickBlocker.
+        /// </summary>
+        static GameObject Blocker(GameObject control)
+        {
+            for (Transform t = control.transform; t.parent != null; t = t.parent)
+            {
+                bool over = false;
+                for (int i = 0; i < t.parent.childCount; i++)
+                {
+                    GameObject sibling = t.parent.GetChild(i).gameObject;
+                    if (over && sibling.name.EndsWith("ClickBlocker") && sibling.activeInHierarchy)
+                        return sibling;
+                    over |= sibling.transform == t;
+                }
+            }
+            return null;
         }
 
         static void Click(Toggle toggle)
@@ -162,6 +192,8 @@ namespace Host
                     lines.Add(path + ": " + text.text.TrimEnd('\n').Replace("\n", " | "));
                 if (go.name == "Checkmark")
                     lines.Add(path + ": [x]");
+                if (go.name.EndsWith("ClickBlocker"))
+                    lines.Add(path + ": (blocks the clicks on the controls beneath)");
                 if (toggle != null)
                     lines.Add(path + ": " + (toggle.isOn ? "on" : "off") + (toggle.interactable ? "" : " (locked)"));
                 if (button != null && !button.interactable)

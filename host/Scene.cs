@@ -311,7 +311,8 @@ namespace Host
             for (int i = 1; i <= 10; i++)
                 ui.squadTeamManagementInfo.substitutes.Add(SquadRow(side + "Substitute" + i, root, "Substitutes"));
 
-            // The blocker covers the squad controls of a team no user controls.
+            // The blocker, drawn last, covers the team's controls above (formation, tactics, swap
+            // button and squad rows): while it is shown, clicks on them reach nothing.
             ui.clickBlocker = Node(side + "ClickBlocker", root).gameObject;
             return ui;
         }
@@ -328,12 +329,18 @@ namespace Host
             return toggles;
         }
 
+        /// <summary>
+        /// A squad row: a toggle (the player toggles GUIManager keeps for a swap) with the
+        /// checkmark GameManager's row selection shows, and the player's details. A row no player
+        /// fills shows nothing, its energy bar empty.
+        /// </summary>
         static TeamManagementPlayerInfo SquadRow(string name, Transform parent, string source)
         {
             Transform row = Node(name, parent);
+            row.gameObject.AddComponent<Toggle>();
             Label("Source", row, source);
             Checkmark(row);
-            return new TeamManagementPlayerInfo
+            TeamManagementPlayerInfo info = new TeamManagementPlayerInfo
             {
                 id = Label("ID", row),
                 card = Image("Card", row),
@@ -343,6 +350,8 @@ namespace Host
                 rating = Label("Rating", row),
                 energy = Image("Energy", row)
             };
+            info.energy.fillAmount = 0f;
+            return info;
         }
     }
 }

@@ -244,25 +244,25 @@ namespace Entities {
 		}
 
 		/// <summary>
-		/// True when no opponent can get to a ball kicked from from to to with the given power.
+		/// True when no opponent can get to a ball kicked from from to to with the given power. The
+		/// callers pass the kicking player as passer; the check rests on the ball's path alone.
 		/// </summary>
-		public bool IsPassSafeFromAllOpponents(Vector3 from, Vector3 to, Player receiver, float power)
+		public bool IsPassSafeFromAllOpponents(Vector3 from, Vector3 to, Player passer, float power)
 		{
 			for(int i = 0; i < opponents.Players.Count; i++)
 			{
-				if(!IsPassSafeFromOpponent(from, to, receiver, opponents.Players[i], power))
+				if(!IsPassSafeFromOpponent(from, to, opponents.Players[i], power))
 					return false;
 			}
 			return true;
 		}
 
 		/// <summary>
-		/// Measured on the ground plane along the pass line. An opponent behind the kicker is safe.
-		/// One farther from the kicker than the target is safe when he is farther from the target
-		/// than receiver. Otherwise he must not reach the ball's path, running at normal speed for
-		/// as long as the ball takes to pass him, to within tackle distance.
+		/// Measured on the ground plane. An opponent behind the kicker is safe. Otherwise he must
+		/// not reach the point of the path nearest to him (at most the target), running at normal
+		/// speed for as long as the ball takes to get there, to within tackle distance.
 		/// </summary>
-		bool IsPassSafeFromOpponent(Vector3 from, Vector3 to, Player receiver, Player opponent, float power)
+		bool IsPassSafeFromOpponent(Vector3 from, Vector3 to, Player opponent, float power)
 		{
 			Vector3 toTarget 										= to - from;
 			Vector3 toOpponent 										= opponent.Position - from;
@@ -275,15 +275,9 @@ namespace Entities {
 			if(along < 0f)
 				return true;
 
-			if(toTarget.sqrMagnitude < toOpponent.sqrMagnitude)
-			{
-				if(receiver != null)
-					return Vector3.SqrMagnitude(to - opponent.Position) > Vector3.SqrMagnitude(to - receiver.Position);
+			along 													= Mathf.Min(along, toTarget.magnitude);
 
-				return true;
-			}
-
-			// A ball that stops before it passes the opponent is his to pick up.
+			// A ball that stops before it gets there is his to pick up.
 			float time 												= Ball.Instance.TimeToCoverDistance(from, from + direction * along, power);
 
 			if(time < 0f)
