@@ -58,7 +58,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        [SerializeField] RuntimeAnimatorController m_Controller;
+        [SerializeField] RuntimeAnimatorController controllerValue;
 
         readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
@@ -69,10 +69,10 @@ namespace UnityEngine
         // Setting a controller starts it again from its default state.
         public RuntimeAnimatorController runtimeAnimatorController
         {
-            get => m_Controller;
+            get => controllerValue;
             set
             {
-                m_Controller = value;
+                controllerValue = value;
                 current = null;
             }
         }
@@ -103,22 +103,22 @@ namespace UnityEngine
         // else take the first transition whose condition holds (consuming its trigger), else update the state.
         internal void Advance(float dt)
         {
-            if (m_Controller == null || m_Controller.states.Count == 0)
+            if (controllerValue == null || controllerValue.states.Count == 0)
                 return;
             if (current == null)
             {
-                Enter(m_Controller.states[0]);
+                Enter(controllerValue.states[0]);
                 return;
             }
             timeInState += dt;
-            foreach (RuntimeAnimatorController.Transition t in m_Controller.transitions)
+            foreach (RuntimeAnimatorController.Transition t in controllerValue.transitions)
             {
                 if (t.from != "Any" && t.from != current.name)
                     continue;
                 bool fire = t.trigger == null ? GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f : triggers.Remove(StringToHash(t.trigger));
                 if (!fire)
                     continue;
-                RuntimeAnimatorController.State next = m_Controller.states.FirstOrDefault(s => s.name == t.to);
+                RuntimeAnimatorController.State next = controllerValue.states.FirstOrDefault(s => s.name == t.to);
                 if (next == null)
                     continue;
                 AnimatorStateInfo leaving = GetCurrentAnimatorStateInfo(0);

@@ -122,7 +122,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (Type needed in new[] { req.required0, req.required1, req.required2 })
                     if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
                         AddComponent(needed);
             Component c = (Component)Activator.CreateInstance(type, true);
@@ -175,22 +175,22 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [SerializeField] bool m_Enabled = true;
+        [SerializeField] bool enabledValue = true;
 
         public bool enabled
         {
-            get => m_Enabled;
+            get => enabledValue;
             set
             {
-                if (m_Enabled == value)
+                if (enabledValue == value)
                     return;
-                m_Enabled = value;
+                enabledValue = value;
                 if (this is MonoBehaviour mb && awoken && go.Live)
                     EngineHost.Send(mb, value ? "OnEnable" : "OnDisable");
             }
         }
 
-        public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
+        public bool isActiveAndEnabled => enabledValue && go.activeInHierarchy;
     }
 
     public class Transform : Component, IEnumerable
@@ -491,10 +491,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+        public Type required0, required1, required2;
+        public RequireComponent(Type requiredComponent) { required0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { required0 = requiredComponent; required1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { required0 = requiredComponent; required1 = requiredComponent2; required2 = requiredComponent3; }
     }
 
     // The player's part: the scene, the frame loop, and the host's controls.

@@ -125,11 +125,11 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
-        [SerializeField] Material m_Material;
+        [SerializeField] bool enabledValue = true;
+        [SerializeField] Material materialValue;
         bool ownMaterial;
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool enabled { get => enabledValue; set => enabledValue = value; }
 
         // This renderer's own material: a copy of the shared one, made on first use.
         public Material material
@@ -138,14 +138,14 @@ namespace UnityEngine
             {
                 if (!ownMaterial)
                 {
-                    m_Material = m_Material != null ? new Material(m_Material) : new Material();
+                    materialValue = materialValue != null ? new Material(materialValue) : new Material();
                     ownMaterial = true;
                 }
-                return m_Material;
+                return materialValue;
             }
             set
             {
-                m_Material = value;
+                materialValue = value;
                 ownMaterial = true;
             }
         }
@@ -157,8 +157,8 @@ namespace UnityEngine
 
     public class TextMesh : Component
     {
-        [SerializeField] string m_Text = "";
-        public string text { get => m_Text; set => m_Text = value; }
+        [SerializeField] string textValue = "";
+        public string text { get => textValue; set => textValue = value; }
     }
 
     public class Camera : Behaviour
@@ -170,23 +170,23 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        [SerializeField] AudioClip m_Clip;
-        [SerializeField] bool m_Loop;
-        [SerializeField] bool m_PlayOnAwake = true;
-        [SerializeField] float m_Volume = 1f;
+        [SerializeField] AudioClip clipValue;
+        [SerializeField] bool loopValue;
+        [SerializeField] bool playOnAwakeValue = true;
+        [SerializeField] float volumeValue = 1f;
         float position;
 
-        public AudioClip clip { get => m_Clip; set => m_Clip = value; }
-        public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
+        public AudioClip clip { get => clipValue; set => clipValue = value; }
+        public bool loop { get => loopValue; set => loopValue = value; }
+        public bool playOnAwake { get => playOnAwakeValue; set => playOnAwakeValue = value; }
+        public float volume { get => volumeValue; set => volumeValue = Mathf.Clamp01(value); }
         // Playing: a looping clip until Stop, another for its length.
         public bool isPlaying { get; private set; }
 
         public void Play()
         {
             position = 0f;
-            isPlaying = m_Clip != null;
+            isPlaying = clipValue != null;
         }
 
         public void Stop()
@@ -197,7 +197,7 @@ namespace UnityEngine
 
         internal override void OnEngineAwake()
         {
-            if (m_PlayOnAwake && enabled)
+            if (playOnAwakeValue && enabled)
                 Play();
         }
 
@@ -206,16 +206,16 @@ namespace UnityEngine
         {
             if (!isPlaying)
                 return;
-            if (m_Clip == null || destroyed || !gameObject.activeInHierarchy)
+            if (clipValue == null || destroyed || !gameObject.activeInHierarchy)
             {
                 Stop();
                 return;
             }
             position += dt;
-            if (position >= m_Clip.length)
+            if (position >= clipValue.length)
             {
-                if (m_Loop && m_Clip.length > 0f)
-                    position %= m_Clip.length;
+                if (loopValue && clipValue.length > 0f)
+                    position %= clipValue.length;
                 else
                     Stop();
             }

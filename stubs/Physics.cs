@@ -11,21 +11,21 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        [SerializeField] float m_Mass = 1f;
-        [SerializeField] float m_Drag;
-        [SerializeField] float m_AngularDrag = 0.05f;
-        [SerializeField] bool m_UseGravity = true;
-        [SerializeField] bool m_IsKinematic;
+        [SerializeField] float massValue = 1f;
+        [SerializeField] float dragValue;
+        [SerializeField] float angularDragValue = 0.05f;
+        [SerializeField] bool useGravityValue = true;
+        [SerializeField] bool isKinematicValue;
 
         Vector3 force, acceleration, velocityChange;
         bool hasMovePosition, hasMoveRotation;
         Vector3 movePosition;
         Quaternion moveRotation;
 
-        public float mass { get => m_Mass; set => m_Mass = Mathf.Max(value, 1e-7f); }
-        public float drag { get => m_Drag; set => m_Drag = value; }
-        public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
-        public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
+        public float mass { get => massValue; set => massValue = Mathf.Max(value, 1e-7f); }
+        public float drag { get => dragValue; set => dragValue = value; }
+        public bool useGravity { get => useGravityValue; set => useGravityValue = value; }
+        public bool isKinematic { get => isKinematicValue; set => isKinematicValue = value; }
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
 
@@ -70,7 +70,7 @@ namespace UnityEngine
                 if (useGravity)
                     v += Physics.gravity * dt;
                 velocity = v * Mathf.Max(0f, 1f - drag * dt);
-                angularVelocity *= Mathf.Max(0f, 1f - m_AngularDrag * dt);
+                angularVelocity *= Mathf.Max(0f, 1f - angularDragValue * dt);
                 transform.position += velocity * dt;
                 float w = angularVelocity.magnitude;
                 if (w > 1e-6f)
@@ -82,11 +82,11 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        [SerializeField] bool m_Enabled = true;
-        [SerializeField] bool m_IsTrigger;
+        [SerializeField] bool enabledValue = true;
+        [SerializeField] bool isTriggerValue;
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+        public bool enabled { get => enabledValue; set => enabledValue = value; }
+        public bool isTrigger { get => isTriggerValue; set => isTriggerValue = value; }
 
         // The Rigidbody on this object or the nearest one above it.
         public Rigidbody attachedRigidbody
@@ -126,16 +126,16 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] float m_Radius = 0.5f;
+        [SerializeField] Vector3 centerValue;
+        [SerializeField] float radiusValue = 0.5f;
 
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public float radius { get => m_Radius; set => m_Radius = value; }
+        public Vector3 center { get => centerValue; set => centerValue = value; }
+        public float radius { get => radiusValue; set => radiusValue = value; }
 
         internal override bool Segment(out Vector3 a, out Vector3 b, out float r)
         {
-            a = b = transform.TransformPoint(m_Center);
-            r = m_Radius * MaxScale;
+            a = b = transform.TransformPoint(centerValue);
+            r = radiusValue * MaxScale;
             return true;
         }
 
@@ -148,24 +148,24 @@ namespace UnityEngine
 
     public class CapsuleCollider : Collider
     {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] float m_Radius = 0.5f;
-        [SerializeField] float m_Height = 2f;
-        [SerializeField] int m_Direction = 1;
+        [SerializeField] Vector3 centerValue;
+        [SerializeField] float radiusValue = 0.5f;
+        [SerializeField] float heightValue = 2f;
+        [SerializeField] int directionValue = 1;
 
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public float radius { get => m_Radius; set => m_Radius = value; }
-        public float height { get => m_Height; set => m_Height = value; }
-        public int direction { get => m_Direction; set => m_Direction = value; }
+        public Vector3 center { get => centerValue; set => centerValue = value; }
+        public float radius { get => radiusValue; set => radiusValue = value; }
+        public float height { get => heightValue; set => heightValue = value; }
+        public int direction { get => directionValue; set => directionValue = value; }
 
         internal override bool Segment(out Vector3 a, out Vector3 b, out float r)
         {
-            Vector3 axis = m_Direction == 0 ? Vector3.right : m_Direction == 2 ? Vector3.forward : Vector3.up;
+            Vector3 axis = directionValue == 0 ? Vector3.right : directionValue == 2 ? Vector3.forward : Vector3.up;
             Vector3 s = transform.lossyScale;
-            float axisScale = Mathf.Abs(m_Direction == 0 ? s.x : m_Direction == 2 ? s.z : s.y);
-            r = m_Radius * MaxScale;
-            float half = Mathf.Max(0f, m_Height * axisScale * 0.5f - r);
-            Vector3 c = transform.TransformPoint(m_Center), w = transform.rotation * axis;
+            float axisScale = Mathf.Abs(directionValue == 0 ? s.x : directionValue == 2 ? s.z : s.y);
+            r = radiusValue * MaxScale;
+            float half = Mathf.Max(0f, heightValue * axisScale * 0.5f - r);
+            Vector3 c = transform.TransformPoint(centerValue), w = transform.rotation * axis;
             a = c - w * half;
             b = c + w * half;
             return true;
@@ -207,18 +207,18 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] Vector3 m_Size = Vector3.one;
+        [SerializeField] Vector3 centerValue;
+        [SerializeField] Vector3 sizeValue = Vector3.one;
 
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 size { get => m_Size; set => m_Size = value; }
+        public Vector3 center { get => centerValue; set => centerValue = value; }
+        public Vector3 size { get => sizeValue; set => sizeValue = value; }
 
-        internal Vector3 WorldCenter => transform.TransformPoint(m_Center);
+        internal Vector3 WorldCenter => transform.TransformPoint(centerValue);
         internal Vector3 Half
         {
             get
             {
-                Vector3 s = Vector3.Scale(m_Size, transform.lossyScale) * 0.5f;
+                Vector3 s = Vector3.Scale(sizeValue, transform.lossyScale) * 0.5f;
                 return new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
             }
         }
@@ -295,11 +295,11 @@ namespace UnityEngine
         // Layer names by index; the rest are unnamed.
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Ground" };
 
-        int m_Mask;
+        int maskValue;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
+        public int value { get => maskValue; set => maskValue = value; }
+        public static implicit operator int(LayerMask mask) => mask.maskValue;
+        public static implicit operator LayerMask(int mask) => new LayerMask { maskValue = mask };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
         public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";

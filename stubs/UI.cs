@@ -6,31 +6,31 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        [SerializeField] string m_Text = "";
-        public string text { get => m_Text; set => m_Text = value ?? ""; }
+        [SerializeField] string textValue = "";
+        public string text { get => textValue; set => textValue = value ?? ""; }
     }
 
     public class Image : Graphic
     {
-        [SerializeField] Sprite m_Sprite;
-        [SerializeField] float m_FillAmount = 1f;
+        [SerializeField] Sprite spriteValue;
+        [SerializeField] float fillAmountValue = 1f;
 
-        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Sprite sprite { get => spriteValue; set => spriteValue = value; }
         // Clamped to [0, 1].
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
+        public float fillAmount { get => fillAmountValue; set => fillAmountValue = Mathf.Clamp01(value); }
     }
 
     public abstract class Selectable : MonoBehaviour
     {
-        [SerializeField] bool m_Interactable = true;
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        [SerializeField] bool interactableValue = true;
+        public bool interactable { get => interactableValue; set => interactableValue = value; }
     }
 
     public class Button : Selectable { }
 
     public class Toggle : Selectable
     {
-        [SerializeField] bool m_IsOn;
-        public bool isOn { get => m_IsOn; set => m_IsOn = value; }
+        [SerializeField] bool isOnValue;
+        public bool isOn { get => isOnValue; set => isOnValue = value; }
     }
 }
