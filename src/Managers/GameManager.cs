@@ -766,9 +766,10 @@ namespace Managers
             // A copy of player one's data is kept so that it survives the refresh of player one.
             // The Player objects stay where they are, and only their data moves between them.
             DataManager.Player temporaryPlayer = new DataManager.Player(playersArray.Find(x => x.id == playerOneID));
+            Player playerTwo = playersArray.Find(x => x.id == playerTwoID);
 
             playersArray.Find(x => x.id == playerOneID).RefreshData(new DataManager.Player(playersArray.Find(x => x.id == playerTwoID)));
-            playersArray.Find(x => x.id == playerTwoID).RefreshData(temporaryPlayer);
+            playerTwo.RefreshData(temporaryPlayer);
         }
 
         public void SwapFirstElevelPlayerWithExtraPlayerData(List<Player> playersArray, int playerID, List<DataManager.Player> substititesArray, int substituteIndex, DataManager.Player tempPlayer)

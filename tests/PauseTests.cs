@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using System.Linq;
+using Entities;
+using Managers;
+using Others.Enums;
+using UnityEngine;
+using Xunit;
+
+namespace Tests;
+
+public class PauseTests : GameTest
+{
+    const string GM = "call GameManager ";
+
+    // The text shown at the end of a path, e.g. "HomeStats/Possession".
+    static string Shown(string end) => Screen.Split('\n').First(l => l.Contains("/" + end + ": ")).Split(": ")[1];
+
+    static string Shown(string prefix, params string[] ends) => string.Join(" ", ends.Select(e => Shown(prefix + e)));
+
+    static string Swap => Screen.Contains("SwapButton") ? " +swap" : "";
+
+    static string Checked => string.Join(" ", Screen.Split('\n').Where(l => l.EndsWith("/Checkmark: [x]")).Select(l => l.Split('/')[^2])) + Swap;
+
+    static string Text(string name) => Find<UnityEngine.UI.Text>(name).text;
+
+    static (int, int, int) Counts => (PlayerPrefs.GetInt("Goal"), PlayerPrefs.GetInt("Win"), PlayerPrefs.GetInt("Day"));
+
+    static Team Side(string side) => side == "Home" ? Stadium.HomeTeam : Stadium.AwayTeam;
+
+    // A click on a squad row, e.g. "HomeFirstEleven2".
+    static string Pick(string row) => GM + "Process" + row[..4] + "TeamManagementPlayerSelectonCustomToggles " + row;
+
+    void Paused(string side = "Home", float wait = 1)
+    {
+        Start();
+        StartMatch(side);
+        Run("wait " + wait, GM + "PauseMatch", "call TeamManagementMenu SetActive true");
+    }
+
+    // The ball enters the away goal at 5:00: the home side scores; play goes on after the kick-off.
+    void HomeScores()
+    {
+        for (int i = 0; i < 40 && Stadium.MatchStatus != MatchStatus.on; i++)
+            Run("wait 0.2");
+        Stadium.Minutes = 5;
+        Stadium.AwayTeam.Goal.OnTriggerEnter(Ball.Instance.GetComponent<Collider>());
+        Run("wait 0.1", "press Pass/Press", "wait 0.1", "press Pass/Press", "wait 2");
+        Assert.Equal("1-0", Text("Score"));
+    }
+
+    void FullTime()
+    {
+        (Stadium.MatchHalf, Stadium.HasAddedAdditionalTime, Stadium.Minutes, Stadium.NextStopTime) = (MatchHalf.secondHalf, true, 90, 90);
+        Run("wait 0.2");
+        Assert.Contains("GamePaused", Screen.Split('\n')[0]);
+    }
+
+    [Fact]
+    public void PauseShowsTheMatchAndBothSquadsAndStopsTheClockUntilResumed()
+    {
+        Paused("Home", 3);
+        string time = Stadium.Minutes + ":" + Stadium.Seconds;
+        Assert.StartsWith("panels: MenuBackground, GamePaused, TeamManagementMenu\n", Screen);
+        Assert.Equal(time + " " + Stadium.HomeTeam.Scores + "-" + Stadium.AwayTeam.Scores, Shown("GamePaused/", "Time", "Score"));
+        Assert.Equal(100, new[] { "Home", "Away" }.Sum(s => int.Parse(Shown(s + "Stats/Possession").TrimEnd('%'))));
+        Assert.DoesNotContain("ClickBlocker", Screen);
+        foreach (string side in new[] { "Home", "Away" })
+        {
+            Team team = Side(side);
+            Assert.Contains($"{side}Logo: image {team.Logo.name}\nCanvas/GamePaused/{side}Name: {team.Name}\n", Screen);
+            Assert.Equal($"{team.Shots} {team.CornerKicks} {team.ThrowIns}", Shown(side + "Stats/", "Shots", "CornerKicks", "ThrowIns"));
+            Player p = team.Players[10];
+            Assert.Equal($"{p._name} {p.surname} {p.rating}% {p.kitNumber}. 100% image {p.matchRole.ToString().ToUpper()}",
+                Shown(side + "FirstEleven11/", "Name", "Rating", "Number", "Energy", "Position"));
+            DataManager.Player s = team.Substitutes[0];
+            Assert.Equal($"{s.name} {s.surname} {s.rating}% {s.kitNumber}. 100%", Shown(side + "Substitute1/", "Name", "Rating", "Number", "Energy"));
+            Assert.Equal(FormationManager.Instance.GetFormation(team.Formation.name).alternateName, Shown(side + "/FormationName"));
+            Assert.Equal("on on on", Shown(side, team.Formation.name.ToString(), "Attack" + team.Attack, "Defence" + team.Defence));
+        }
+
+        Run("wait 1");
+        Assert.Equal(time, Stadium.Minutes + ":" + Stadium.Seconds);
+        Run(GM + "ResumeGame", "wait 0.5");
+        Assert.DoesNotContain("GamePaused", Screen.Split('\n')[0]);
+        Assert.NotEqual(time, Stadium.Minutes + ":" + Stadium.Seconds);
+    }
+
+    [Fact]
+    public void FormationTogglesGiveThePlayersTheNewRolesPositionsAndIcons()
+    {
+        Paused();
+        foreach (string side in new[] { "Home", "Away" })
+        {
+            Team team = Side(side);
+            Others.Enums.Formation chosen = Enum.GetValues<Others.Enums.Formation>().First(f => f != team.Formation.name);
+            Run($"{GM}Change{side}TeamFormation {side}{chosen}");
+            Assert.Equal((chosen, 1), (team.Formation.name, team.FormationRoot.childCount));
+            Assert.Equal(FormationManager.Instance.GetFormation(chosen).alternateName, Shown(side + "/FormationName"));
+            for (int i = 0; i < 11; i++)
+            {
+                Transform kickOff = team.Formation.kickOffRoot.GetChild(i);
+                Assert.Same(kickOff, team.Players[i].FormationPositions.kickOff);
+                Assert.Equal(kickOff.name, team.Players[i].matchRole.ToString());
+                Assert.Equal("image " + kickOff.name.ToUpper(), Shown($"{side}FirstEleven{i + 1}/Position"));
+            }
+        }
+    }
+
+    [Fact]
+    public void TacticsTogglesChangeAttackAndDefenceAndTheFormationLinesFollow()
+    {
+        Paused();
+        Team home = Stadium.HomeTeam;
+        (Stadium.MatchStatus, Stadium.KeeperHasBall) = (MatchStatus.on, false);
+        // The distance from the own goal of the line the team's state places after the click.
+        float Line(string tactic, string value)
+        {
+            Run($"{GM}ChangeHomeTeam{tactic}Tactics Home{tactic}{value}");
+            bool attack = tactic == "Attack";
+            home.ControllingPlayer = attack ? home.Players[5] : null;
+            (attack ? home.GetState<States.Team.Attack>() : (ByTheTale.StateMachine.State)home.GetState<States.Team.Defend>()).CustomExecute();
+            return Mathf.Abs((attack ? home.Formation.midfieldersRootRegionsRoot : home.Formation.defendersRootRegionsRoot).position.z - home.Goal.Position.z);
+        }
+        float deep = Line("Defence", "deep"), slow = Line("Attack", "slow");
+        Assert.Equal((Attack.slow, Defence.deep), (home.Attack, home.Defence));
+        Assert.True(Line("Defence", "high") > deep);
+        Assert.True(Line("Attack", "fast") > slow);
+
+        Run(GM + "ChangeAwayTeamAttackTactics AwayAttacknormal", GM + "ChangeAwayTeamDefenceTactics AwayDefencedeep");
+        Assert.Equal((Attack.normal, Defence.deep), (Stadium.AwayTeam.Attack, Stadium.AwayTeam.Defence));
+    }
+
+    [Fact]
+    public void SwapButtonSwapsTheTwoSelectedRowsAndTheSquadListShowsIt()
+    {
+        Paused();
+        string before = Shown("Home", "FirstEleven2/Name", "Substitute1/Name");
+        Run(Pick("HomeFirstEleven2"));
+        Assert.Equal("HomeFirstEleven2", Checked);
+        Run(Pick("HomeSubstitute1"));
+        Assert.Equal("HomeFirstEleven2 HomeSubstitute1 +swap", Checked);
+        Run(GM + "SwapHomeTeamPlayersInTeamManagementUI");
+        Assert.Equal(before, Shown("Home", "Substitute1/Name", "FirstEleven2/Name"));
+        Assert.Equal("", Checked);
+    }
+
+    [Fact]
+    public void AchievementsCountTheUsersGoalAndWinReportThemAndKeepThemAfterARestart()
+    {
+        Start();
+        StartMatch("Home");
+        HomeScores();
+        Assert.Equal("1 goal", Text("AchievementText"));
+        FullTime();
+        Assert.Equal("1 win", Text("AchievementText"));
+        foreach (string id in new[] { "DAY_1", "GOAL_1", "WIN_1" })
+            Assert.Contains("Social.ReportProgress YOUR_ACHIEVEMENT_ID_" + id + " 100\n", Output.ToString());
+
+        Host.Program.Start(0);
+        Run("wait 0.1");
+        Assert.Equal((1, 1, 1), Counts);
+        Assert.Equal("1 Day" + DateTime.Now.ToString("yyyyMMdd"), Text("AchievementText"));
+    }
+
+    [Fact]
+    public void SelectionKeepsTwoRowsClearsAClickedRowAndReplacesTheSecond()
+    {
+        Paused();
+        string Select(params int[] rows)
+        {
+            foreach (int row in rows)
+                Run(Pick("HomeFirstEleven" + row));
+            return Checked;
+        }
+        Assert.Equal("", Select(1, 1));
+        Assert.Equal("HomeFirstEleven1 HomeFirstEleven3 +swap", Select(1, 2, 3));
+        Assert.Equal("HomeFirstEleven3", Select(1));
+        Assert.Equal("HomeFirstEleven3 HomeFirstEleven4 +swap", Select(4));
+        Assert.Equal("HomeFirstEleven4", Select(3));
+
+        // GUIManager's pair of player toggles: a third toggle switches the second off.
+        Run(GM + "ResetHomeSideSquadManagementUI");
+        string Toggle(params int[] rows)
+        {
+            foreach (int row in rows)
+                Run("call GUIManager ProcessHomeTeamSubstitutionToggles HomeSubstitute" + row);
+            return Shown("HomeSubstitute", "1", "2", "3") + Swap;
+        }
+        Assert.Equal("on on off +swap", Toggle(1, 2));
+        Assert.Equal("on off on +swap", Toggle(3));
+        Assert.Equal("on off off", Toggle(3));
+        Assert.Equal("off off off", Toggle(1));
+    }
+
+    [Fact]
+    public void EachSwapKindExchangesTheTwoRows()
+    {
+        Paused();
+        foreach (string[] pair in new[] { new[] { "FirstEleven2", "FirstEleven3" }, new[] { "Substitute2", "FirstEleven4" }, new[] { "Substitute1", "Substitute3" } })
+        {
+            string[] before = pair.Select(r => Shown("Away" + r + "/", "Name", "ID")).ToArray();
+            Run(Pick("Away" + pair[0]), Pick("Away" + pair[1]), GM + "SwapAwayTeamPlayersInTeamManagementUI");
+            Assert.Equal(before.Reverse(), pair.Select(r => Shown("Away" + r + "/", "Name", "ID")));
+        }
+        Assert.Equal(Shown("Away", "FirstEleven4/ID", "Substitute2/ID"), Stadium.AwayTeam.Players[3].id + " " + Stadium.AwayTeam.Substitutes[1].id);
+    }
+
+    [Fact]
+    public void PossessionIsTheAwayShareOfElapsedTimeAndHomeTheRest()
+    {
+        Start();
+        StartMatch();
+        Run(GM + "PauseMatch");
+        Assert.Equal("50% 50%", Shown("", "HomeStats/Possession", "AwayStats/Possession"));
+        (Stadium.Minutes, Stadium.Seconds, Stadium.AwayTeam.BallPossession) = (1, 30, 30);
+        Run(GM + "PauseMatch");
+        Assert.Equal("67% 33%", Shown("", "HomeStats/Possession", "AwayStats/Possession"));
+    }
+
+    [Fact]
+    public void ClickBlockerCoversTheHomeControlsUnlessTheUserPlaysHome()
+    {
+        foreach (string side in new[] { "Away", "No" })
+        {
+            Paused(side, 0);
+            Assert.Contains("HomeClickBlocker", Screen);
+            Assert.DoesNotContain("AwayClickBlocker", Screen);
+            Others.Enums.Formation before = Stadium.HomeTeam.Formation.name;
+            Run(GM + "ChangeHomeTeamFormation HomeFourFourTwo", GM + "ChangeHomeTeamFormation HomeFourThreeThree",
+                Pick("HomeFirstEleven1"), GM + "ChangeAwayTeamAttackTactics AwayAttackslow");
+            Assert.Equal((before, "", Attack.slow), (Stadium.HomeTeam.Formation.name, Checked, Stadium.AwayTeam.Attack));
+            Assert.Contains("blocked: HomeFirstEleven1 is covered by HomeClickBlocker", Output.ToString());
+        }
+    }
+
+    [Fact]
+    public void AchievementsSkipTheOpponentsGoalAndALossAndCountANewDay()
+    {
+        File.WriteAllText("PlayerPrefs.txt", "Day\t1\nDateInt2\t20000101\n");
+        Start();
+        StartMatch("Away");
+        HomeScores();
+        FullTime();
+        Assert.Equal((0, 0, 2), Counts);
+        Assert.Equal("2 Day", Text("AchievementText"));
+        Assert.Contains("Social.ReportProgress YOUR_ACHIEVEMENT_ID_DAY_2 100\n", Output.ToString());
+        Assert.DoesNotContain("GOAL", Output.ToString());
+    }
+}
