@@ -141,10 +141,12 @@ namespace Host
             }
         }
 
-        // Corner layouts by player index (team frame; the attacked goal line is z = +52.5).
+        // Corner layouts by player index (team frame; the attacked goal line is z = +52.5). The
+        // corner is always taken from the attacked line's x = -34 end (the trigger's spots), and
+        // slot 4 stands 15 from it: TakeSetPiece's random receiver is looked for 5 to 20 away.
         static readonly float[,] AttackingCorner =
         {
-            { 0, -42 }, { 15, 2 }, { 3, 46 }, { -3, 47 }, { -15, 2 }, { 0, 30 },
+            { 0, -42 }, { 15, 2 }, { 3, 46 }, { -3, 47 }, { -22, 44 }, { 0, 30 },
             { 20, 40 }, { -8, 44 }, { 8, 41 }, { -1, 42 }, { 6, 48 },
         };
         static readonly float[,] DefendingCorner =

@@ -601,7 +601,7 @@ namespace Entities {
 			{
 				int id						= UnityEngine.Random.Range(0,11);
 				player						= Team.Players[id];
-			}while(player == this && player.matchRole == Role.gk && (Vector3.Distance(this.Position, player.Position) <= minRange || Vector3.Distance(this.Position, player.Position) >= maxRange));
+			}while(player == this || player.matchRole == Role.gk || (Vector3.Distance(this.Position, player.Position) <= minRange || Vector3.Distance(this.Position, player.Position) >= maxRange));
 
 			return player;
 		}

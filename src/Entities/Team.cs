@@ -258,9 +258,10 @@ namespace Entities {
 		}
 
 		/// <summary>
-		/// Measured on the ground plane. An opponent behind the kicker is safe. Otherwise he must
-		/// not reach the point of the path nearest to him (at most the target), running at normal
-		/// speed for as long as the ball takes to get there, to within tackle distance.
+		/// Measured on the ground plane. An opponent behind the kicker or beyond the target is
+		/// safe: the ball reaches the target before it gets to him. Otherwise he must not reach
+		/// the point of the path nearest to him, running at normal speed for as long as the ball
+		/// takes to get there, to within tackle distance.
 		/// </summary>
 		bool IsPassSafeFromOpponent(Vector3 from, Vector3 to, Player opponent, float power)
 		{
@@ -272,10 +273,8 @@ namespace Entities {
 			Vector3 direction 										= toTarget.normalized;
 			float along 											= Vector3.Dot(toOpponent, direction);
 
-			if(along < 0f)
+			if(along < 0f || along > toTarget.magnitude)
 				return true;
-
-			along 													= Mathf.Min(along, toTarget.magnitude);
 
 			// A ball that stops before it gets there is his to pick up.
 			float time 												= Ball.Instance.TimeToCoverDistance(from, from + direction * along, power);
