@@ -49,6 +49,9 @@ namespace Tests
             && !Ball.Instance.RigidbodyComponent().isKinematic && State(Home) == (Home.InControl() ? "Attack" : "Defend") && State(Away) == (Away.InControl() ? "Attack" : "Defend")
             && !All.Any(p => new[] { "ControlBall", "KickBall", "TakeThrowIn", "TakeSetPiece", "PutBallBackIntoPlay" }.Contains(State(p)))));
 
+        /// <summary>Sends the away players to the far touch line, out of the user's way for a moment.</summary>
+        void AwayAside() => Away.Players.ForEach(p => p.Position = new Vector3(-30, 0, p.Position.z));
+
         static void Put(float x, float z, float vx, float vz)
         {
             Ball.Instance.Trap();
@@ -200,7 +203,7 @@ namespace Tests
         }
 
         [Fact]
-        public void NormalTimeOnlyEndsWithRestartAndEndMatch()
+        public void NormalTimeOnlyEndsWithRestartAndEndMatchAndRestartStartsAgain()
         {
             Begin("No", "SelectMatchType normalTimeOnly");
             Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on));
@@ -212,6 +215,12 @@ namespace Tests
             Assert.Contains("ResumeButton/Text: Restart\n", Screen);
             Assert.Contains("ForfeitButton/Text: End Match\n", Screen);
             Assert.Contains("TeamManagementButton: (locked)", Screen);
+
+            Run("call GameManager ResumeGame", "wait 1.5");
+            Assert.StartsWith("panels: LoadMatch\n", Screen);
+            Run("press Submit");
+            Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on));
+            Assert.InRange(Stadium.Minutes, 0, 1);
         }
         [Fact]
         public void AUserMovesHisPlayerByTheAxesAndShootsWithTheShootButton()
@@ -220,12 +229,47 @@ namespace Tests
             Assert.True(Until(() => Home.Players.Any(p => State(p) == "ControlBall") && Ball.Instance.RigidbodyComponent().isKinematic));
             Player user = Home.ControllingPlayer;
             Assert.True(user.arrow.gameObject.activeSelf && user.UserControlledIconRoot.gameObject.activeSelf);
-            Assert.False(Away.Players.Any(p => p.arrow.gameObject.activeSelf));
+            AwayAside();
+            Assert.DoesNotContain(Away.Players, p => p.arrow.gameObject.activeSelf);
             float z = user.Position.z;
             Run("axis Horizontal 1", "wait 0.5", "axis Horizontal 0");
             Assert.True(user.Position.z > z + 1f);
             Run("press Shoot/Tackle");
             Assert.True(Until(() => Home.Shots == 1, 2f));
+        }
+
+        [Fact]
+        public void AUserPassesWithThePassTouchButtonAndSprintsToTheBallOnPassPress()
+        {
+            Begin("Home");
+            Assert.True(Until(() => Home.Players.Any(p => State(p) == "ControlBall") && Ball.Instance.RigidbodyComponent().isKinematic));
+            Player passer = Home.ControllingPlayer;
+            Run("touch Pass");
+            Assert.True(Until(() => State(passer) == "Idle" && !Ball.Instance.RigidbodyComponent().isKinematic, 2f));
+
+            Assert.True(Until(() => Away.InControl(), 30f));
+            Run("hold Pass/Press");
+            Assert.True(Until(() => Home.Players.Any(p => State(p) == "ChaseBall" && p.SteeringBehavioursController.MaxSpeed == p.SprintSpeed), 3f));
+            Run("release Pass/Press");
+        }
+
+        [Fact]
+        public void AJoypadUserIsMovedByTheJoystickAxes()
+        {
+            Start(1);
+            Run("call GameManager ChangeStateToSelectSides", "call GameManager PlayerSelectHomeSide 1", "call GameManager ChangeStateToSelectTeams", "call GameManager ChangeStateToGameOn", "wait 1.5");
+            Away.HasKickOff = false;
+            Home.HasKickOff = true;
+            Run("press Submit", "wait 0.5");
+            Assert.Equal(ControllingDevice.joystick, Home.ControllingDevice);
+            Assert.True(Until(() => Home.Players.Any(p => State(p) == "ControlBall") && Ball.Instance.RigidbodyComponent().isKinematic));
+            Player user = Home.ControllingPlayer;
+            AwayAside();
+            float z = user.Position.z;
+            Run("axis Horizontal 1", "wait 0.5");
+            Assert.InRange(user.Position.z, z - 0.5f, z + 0.5f);
+            Run("axis JoyStickOneHorizontal 1", "wait 0.5", "axis JoyStickOneHorizontal 0");
+            Assert.True(user.Position.z > z + 1f);
         }
 
         [Fact]

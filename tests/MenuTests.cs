@@ -82,15 +82,16 @@ namespace Tests
         }
 
         [Fact]
-        public void JoypadsUnlockPlayerTwoAndSetTheDeviceIds()
+        public void JoypadsUnlockPlayerTwoAndBindThePlayersToThem()
         {
             Start(1);
             Call("ChangeStateToSelectSides");
             Assert.DoesNotContain("(locked)", Screen);
-            Assert.Equal((ControllingDevice.keyboard, 0), (Game.UserControllerOne.controllingDevice, Game.UserControllerOne.deviceID));
+            Assert.Equal((ControllingDevice.joystick, 0), (Game.UserControllerOne.controllingDevice, Game.UserControllerOne.deviceID));
+            Assert.Equal(ControllingDevice.keyboard, Game.UserControllerTwo.controllingDevice);
             Start(2);
             Call("ChangeStateToSelectSides");
-            Assert.Equal((ControllingDevice.keyboard, 1), (Game.UserControllerTwo.controllingDevice, Game.UserControllerTwo.deviceID));
+            Assert.Equal((ControllingDevice.joystick, 1), (Game.UserControllerTwo.controllingDevice, Game.UserControllerTwo.deviceID));
         }
 
         [Fact]

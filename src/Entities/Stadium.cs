@@ -325,7 +325,7 @@ namespace Entities
                         case MatchHalf.secondHalf:
                             switch (MatchType)
                             {
-                                case MatchType.normalTimeOnly: ChangeState<Load>(); break;
+                                case MatchType.normalTimeOnly: ChangeState<Load>(); return;
 
                                 case MatchType.normalTimeAndAdditionalTimeOnly:
                                     // Extra time starts at 90:00 with the next stop at 105. The

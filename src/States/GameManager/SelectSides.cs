@@ -53,15 +53,15 @@ namespace States.GameManager
             {
                 // With one pad, player one is tied to device 0 while player two keeps the keyboard
                 // device.
-                GameManager.Instance.UserControllerOne.controllingDevice = Enums.ControllingDevice.keyboard;
+                GameManager.Instance.UserControllerOne.controllingDevice = Enums.ControllingDevice.joystick;
                 GameManager.Instance.UserControllerOne.deviceID = 0;
                 GameManager.Instance.UserControllerTwo.controllingDevice = Enums.ControllingDevice.keyboard;
             }
             else if(JoyStickManager.Instance.ConnectedJoyPads.Length >= 2)
             {
-                GameManager.Instance.UserControllerOne.controllingDevice = Enums.ControllingDevice.keyboard;
+                GameManager.Instance.UserControllerOne.controllingDevice = Enums.ControllingDevice.joystick;
                 GameManager.Instance.UserControllerOne.deviceID = 0;
-                GameManager.Instance.UserControllerTwo.controllingDevice = Enums.ControllingDevice.keyboard;
+                GameManager.Instance.UserControllerTwo.controllingDevice = Enums.ControllingDevice.joystick;
                 GameManager.Instance.UserControllerTwo.deviceID = 1;
             }
             // Redraws both users' toggles so the UI matches the reset sides.
