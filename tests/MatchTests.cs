@@ -232,8 +232,8 @@ namespace Tests
             AwayAside();
             Assert.DoesNotContain(Away.Players, p => p.arrow.gameObject.activeSelf);
             float z = user.Position.z;
-            Run("axis Horizontal 1", "wait 0.5", "axis Horizontal 0");
-            Assert.True(user.Position.z > z + 1f);
+            Run("axis Horizontal -1", "wait 0.5", "axis Horizontal 0");     // home attacks -z
+            Assert.True(user.Position.z < z - 1f);
             Run("press Shoot/Tackle");
             Assert.True(Until(() => Home.Shots == 1, 2f));
         }
