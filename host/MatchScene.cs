@@ -8,7 +8,6 @@
 // +z. The away team is unturned (defends world -z, attacks +z); the home team is turned 180 degrees
 // (defends world +z, attacks -z); Team.transform.Rotate(0, 180, 0) at half time changes ends.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Entities;
 using Managers;
@@ -16,6 +15,7 @@ using Others;
 using Range = Others.Utilities.Range;
 using Role = Others.Enums.Role;
 using FormationName = Others.Enums.Formation;
+using static Host.Scene;
 
 namespace Host
 {
@@ -465,17 +465,6 @@ namespace Host
             go.transform.SetParent(parent, false);
             go.transform.localPosition = new Vector3(x, y, z);
             return go.transform;
-        }
-
-        // Sets a serialized (possibly private) field, looking through the base types.
-        static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new System.MissingFieldException(target.GetType().Name, field);
         }
     }
 }

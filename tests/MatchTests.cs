@@ -21,9 +21,11 @@ namespace Tests
         static string State(ByTheTale.StateMachine.MachineBehaviour m) => m.currentState.GetType().Name;
 
         /// <summary>Through the menus to the kick-off (home kicks off), extra calls after the sides.</summary>
-        void Begin(string side = "No", params string[] calls)
+        void Begin(string side = "No", params string[] calls) => Begin(side, 0, calls);
+
+        void Begin(string side, int joypads, params string[] calls)
         {
-            Start();
+            Start(joypads);
             Run("call GameManager ChangeStateToSelectSides", "call GameManager PlayerSelect" + side + "Side 1");
             Run(calls.Select(c => "call GameManager " + c).ToArray());
             Run("call GameManager ChangeStateToSelectTeams", "call GameManager ChangeStateToGameOn", "wait 1.5");
@@ -256,11 +258,7 @@ namespace Tests
         [Fact]
         public void AJoypadUserIsMovedByTheJoystickAxes()
         {
-            Start(1);
-            Run("call GameManager ChangeStateToSelectSides", "call GameManager PlayerSelectHomeSide 1", "call GameManager ChangeStateToSelectTeams", "call GameManager ChangeStateToGameOn", "wait 1.5");
-            Away.HasKickOff = false;
-            Home.HasKickOff = true;
-            Run("press Submit", "wait 0.5");
+            Begin("Home", 1);
             Assert.Equal(ControllingDevice.joystick, Home.ControllingDevice);
             Assert.True(Until(() => Home.Players.Any(p => State(p) == "ControlBall") && Ball.Instance.RigidbodyComponent().isKinematic));
             Player user = Home.ControllingPlayer;
