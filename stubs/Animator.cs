@@ -42,9 +42,7 @@ namespace UnityEngine
         internal string name;
         internal float time, stateLength;
 
-        public int shortNameHash => Animator.StringToHash(name);
         public int fullPathHash => Animator.StringToHash("Base Layer." + name);
-        public float length => stateLength;
         public float normalizedTime => stateLength > 0f ? time / stateLength : 0f;
         public bool IsName(string n) => n == name || n == "Base Layer." + name;
     }
@@ -92,9 +90,7 @@ namespace UnityEngine
         public void SetTrigger(string name) => triggers.Add(StringToHash(name));
         public void ResetTrigger(string name) => triggers.Remove(StringToHash(name));
         public void SetFloat(string name, float value) => floats[StringToHash(name)] = value;
-        public float GetFloat(string name) => floats.TryGetValue(StringToHash(name), out float v) ? v : 0f;
         public void SetBool(string name, bool value) => bools[StringToHash(name)] = value;
-        public bool GetBool(string name) => bools.TryGetValue(StringToHash(name), out bool v) && v;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             current == null ? default : new AnimatorStateInfo { name = current.name, time = timeInState, stateLength = current.length };

@@ -104,8 +104,6 @@ namespace UnityEngine
                 EngineHost.ChangeActivation(this, () => active = value);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T GetComponent<T>()
         {
             foreach (Component c in components)
@@ -150,9 +148,6 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag) =>
             EngineHost.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            EngineHost.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -164,7 +159,6 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public string tag { get => go.tag; set => go.tag = value; }
 
-        public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
@@ -189,8 +183,6 @@ namespace UnityEngine
                     EngineHost.Send(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled => enabledValue && go.activeInHierarchy;
     }
 
     public class Transform : Component, IEnumerable

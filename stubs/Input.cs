@@ -16,7 +16,6 @@ namespace UnityEngine
         // Names are button names ("Submit", "Pass/Press"), KeyCode names ("Escape") or "mouse0"/"mouse1".
         static readonly HashSet<string> held = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         static readonly HashSet<string> down = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        static readonly HashSet<string> up = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         static readonly HashSet<string> pressed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         static readonly List<(string name, int kind)> pending = new List<(string, int)>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>(StringComparer.OrdinalIgnoreCase);
@@ -28,7 +27,7 @@ namespace UnityEngine
         public static void HostPress(string name) => pending.Add((name, 0));
         // Down in the next frame and held until HostRelease.
         public static void HostHold(string name) => pending.Add((name, 1));
-        // Up in the next frame.
+        // Released in the next frame.
         public static void HostRelease(string name) => pending.Add((name, 2));
         public static void HostSetAxis(string name, float value) => axes[name] = value;
 
@@ -36,7 +35,6 @@ namespace UnityEngine
         {
             held.Clear();
             down.Clear();
-            up.Clear();
             pressed.Clear();
             pending.Clear();
             axes.Clear();
@@ -47,23 +45,19 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             down.Clear();
-            up.Clear();
             foreach (string n in pressed)
-                if (held.Remove(n))
-                    up.Add(n);
+                held.Remove(n);
             pressed.Clear();
             foreach ((string name, int kind) in pending)
             {
                 if (kind == 2)
                 {
-                    if (held.Remove(name))
-                        up.Add(name);
+                    held.Remove(name);
                     pressed.Remove(name);
                 }
                 else if (held.Add(name))
                 {
                     down.Add(name);
-                    up.Remove(name);
                     if (kind == 0)
                         pressed.Add(name);
                 }
@@ -73,15 +67,10 @@ namespace UnityEngine
 
         public static bool GetButton(string buttonName) => held.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => down.Contains(buttonName);
-        public static bool GetButtonUp(string buttonName) => up.Contains(buttonName);
-        public static bool GetKey(KeyCode key) => held.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key.ToString());
         public static bool GetMouseButton(int button) => held.Contains("mouse" + button);
-        public static bool GetMouseButtonDown(int button) => down.Contains("mouse" + button);
         public static bool anyKeyDown => down.Count > 0;
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static string[] GetJoystickNames() => (string[])HostJoystickNames.Clone();
     }
 }
@@ -94,6 +83,5 @@ namespace UnityStandardAssets.CrossPlatformInput
         public static float GetAxis(string name) => UnityEngine.Input.GetAxis(name);
         public static bool GetButton(string name) => UnityEngine.Input.GetButton(name);
         public static bool GetButtonDown(string name) => UnityEngine.Input.GetButtonDown(name);
-        public static bool GetButtonUp(string name) => UnityEngine.Input.GetButtonUp(name);
     }
 }

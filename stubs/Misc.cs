@@ -165,7 +165,7 @@ namespace UnityEngine
     {
         // The first enabled camera of the scene, on an active object, tagged "MainCamera".
         public static Camera main =>
-            EngineHost.SceneComponents<Camera>().FirstOrDefault(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"));
+            EngineHost.SceneComponents<Camera>().FirstOrDefault(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy && c.tag == "MainCamera");
     }
 
     public class AudioSource : Behaviour

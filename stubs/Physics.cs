@@ -12,7 +12,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         [SerializeField] float massValue = 1f;
-        [SerializeField] float dragValue;
         [SerializeField] float angularDragValue = 0.05f;
         [SerializeField] bool useGravityValue = true;
         [SerializeField] bool isKinematicValue;
@@ -23,7 +22,6 @@ namespace UnityEngine
         Quaternion moveRotation;
 
         public float mass { get => massValue; set => massValue = Mathf.Max(value, 1e-7f); }
-        public float drag { get => dragValue; set => dragValue = value; }
         public bool useGravity { get => useGravityValue; set => useGravityValue = value; }
         public bool isKinematic { get => isKinematicValue; set => isKinematicValue = value; }
         public Vector3 velocity { get; set; }
@@ -69,7 +67,7 @@ namespace UnityEngine
                 Vector3 v = velocity + velocityChange + (force / mass + acceleration) * dt;
                 if (useGravity)
                     v += Physics.gravity * dt;
-                velocity = v * Mathf.Max(0f, 1f - drag * dt);
+                velocity = v;
                 angularVelocity *= Mathf.Max(0f, 1f - angularDragValue * dt);
                 transform.position += velocity * dt;
                 float w = angularVelocity.magnitude;
@@ -297,12 +295,10 @@ namespace UnityEngine
 
         int maskValue;
 
-        public int value { get => maskValue; set => maskValue = value; }
         public static implicit operator int(LayerMask mask) => mask.maskValue;
         public static implicit operator LayerMask(int mask) => new LayerMask { maskValue = mask };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
 
         public static int GetMask(params string[] layerNames)
         {
