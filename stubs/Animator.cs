@@ -42,7 +42,6 @@ namespace UnityEngine
         internal string name;
         internal float time, stateLength;
 
-        public int fullPathHash => Animator.StringToHash("Base Layer." + name);
         public float normalizedTime => stateLength > 0f ? time / stateLength : 0f;
         public bool IsName(string n) => n == name || n == "Base Layer." + name;
     }
@@ -58,8 +57,6 @@ namespace UnityEngine
     {
         [SerializeField] RuntimeAnimatorController controllerValue;
 
-        readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-        readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
         readonly HashSet<int> triggers = new HashSet<int>();
         RuntimeAnimatorController.State current;
         float timeInState;
@@ -89,8 +86,9 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => triggers.Add(StringToHash(name));
         public void ResetTrigger(string name) => triggers.Remove(StringToHash(name));
-        public void SetFloat(string name, float value) => floats[StringToHash(name)] = value;
-        public void SetBool(string name, bool value) => bools[StringToHash(name)] = value;
+        // No transition reads float or bool parameters: setting one changes nothing.
+        public void SetFloat(string name, float value) { }
+        public void SetBool(string name, bool value) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             current == null ? default : new AnimatorStateInfo { name = current.name, time = timeInState, stateLength = current.length };

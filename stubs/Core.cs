@@ -31,22 +31,10 @@ namespace UnityEngine
         public override int GetHashCode() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        public static Object Instantiate(Object original) => EngineHost.Clone(original, null, false, false, default, default);
-        public static Object Instantiate(Object original, Transform parent) => EngineHost.Clone(original, parent, true, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Clone(original, null, false, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => EngineHost.Clone(original, parent, false, true, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Clone(original, null, position, rotation);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => EngineHost.Clone(original, parent, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
-
-        // A copy of an asset that is not part of a hierarchy.
-        internal Object CloneAsset()
-        {
-            Object copy = (Object)MemberwiseClone();
-            copy.id = ++nextId;
-            return copy;
-        }
 
         // Takes effect at the end of the frame.
         public static void Destroy(Object obj)
@@ -120,9 +108,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type needed in new[] { req.required0, req.required1, req.required2 })
-                    if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
-                        AddComponent(needed);
+                if (req.required0 != null && !req.required0.IsAbstract && GetComponent(req.required0) == null)
+                    AddComponent(req.required0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -185,7 +172,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -213,9 +200,7 @@ namespace UnityEngine
 
         public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
 
@@ -229,10 +214,8 @@ namespace UnityEngine
         }
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -282,7 +265,6 @@ namespace UnityEngine
         }
 
         public void Rotate(float x, float y, float z) => localRot = localRot * Quaternion.Euler(x, y, z);
-        public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -340,8 +322,6 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.Where(c => c.methodName == methodName).ToList())
                 c.Stop();
         }
-
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
         public void StopAllCoroutines()
         {
@@ -483,10 +463,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type required0, required1, required2;
+        public Type required0;
         public RequireComponent(Type requiredComponent) { required0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { required0 = requiredComponent; required1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { required0 = requiredComponent; required1 = requiredComponent2; required2 = requiredComponent3; }
     }
 
     // The player's part: the scene, the frame loop, and the host's controls.
@@ -721,12 +699,10 @@ namespace UnityEngine
 
         // Instantiate: copies the hierarchy of a GameObject (or of a component's GameObject) with its components and
         // their serialized fields, references into the copied hierarchy pointing at the copy.
-        internal static Object Clone(Object original, Transform parent, bool keepLocal, bool setPose, Vector3 pos, Quaternion rot)
+        internal static Object Clone(Object original, Transform parent, Vector3 pos, Quaternion rot)
         {
             if (original == null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            if (!(original is GameObject) && !(original is Component))
-                return original.CloneAsset();
             GameObject source = original is Component comp ? comp.gameObject : (GameObject)original;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CloneTree(source, map);
@@ -736,18 +712,10 @@ namespace UnityEngine
                     CopyFields(c.GetType(), c, pair.Value, map, 0);
 
             Transform t = copy.transform;
-            if (!keepLocal)
-            {
-                t.localPosition = source.transform.position;
-                t.localRotation = source.transform.rotation;
-            }
             copy.isPrefabRoot = false;
             t.Attach(parent);
-            if (setPose)
-            {
-                t.position = pos;
-                t.rotation = rot;
-            }
+            t.position = pos;
+            t.rotation = rot;
             if (copy.InScene)
                 foreach (GameObject g in Tree(copy).ToList())
                     if (g.Live)

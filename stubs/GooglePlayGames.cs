@@ -1,9 +1,8 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames.PlayGamesPlatform, GooglePlayGames.BasicApi
 // .PlayGamesClientConfiguration) and Unity's UnityEngine.Social with its UnityEngine.SocialPlatforms interfaces
 // (plain, for running the game's scripts on .NET): a sign-in service where nobody is ever signed in; reported
-// achievement progress is recorded and printed.
+// achievement progress is printed.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
@@ -13,7 +12,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -28,9 +26,6 @@ namespace UnityEngine
 {
     public static class Social
     {
-        // The reports made, in order: achievement id and progress.
-        internal static readonly List<(string id, double progress)> reports = new List<(string, double)>();
-
         public static ISocialPlatform Active { get; set; }
         public static ILocalUser localUser => Active.localUser;
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) =>
@@ -38,7 +33,6 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            reports.Clear();
             Active = null;
             GooglePlayGames.PlayGamesPlatform.instance = null;
         }
@@ -79,18 +73,15 @@ namespace GooglePlayGames
 
         public ILocalUser localUser => user;
 
-        // Recorded and printed; nobody is signed in, so the report is not accepted (false).
+        // Printed; nobody is signed in, so the report is not accepted (false).
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            Social.reports.Add((achievementID, progress));
             Console.WriteLine("Social.ReportProgress " + achievementID + " " + progress.ToString(CultureInfo.InvariantCulture));
             callback?.Invoke(false);
         }
 
         class LocalUser : ILocalUser
         {
-            public bool authenticated => false;
-
             // Nobody is signed in: the answer is always false.
             public void Authenticate(Action<bool> callback) => callback?.Invoke(false);
         }

@@ -1,5 +1,5 @@
 // Stand-in for the rest of the Unity engine the scripts use: UnityEngine.PlayerPrefs, Resources, Gizmos, AudioSource,
-// AudioClip, Camera, Renderer, MeshRenderer, SkinnedMeshRenderer, Material, Texture, Texture2D, Sprite and TextMesh
+// AudioClip, Camera, Renderer, MeshRenderer, Material, Texture, Texture2D, Sprite and TextMesh
 // (plain, for running the game's scripts on .NET).
 using System;
 using System.Collections.Generic;
@@ -152,8 +152,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-
-    public class SkinnedMeshRenderer : Renderer { }
 
     public class TextMesh : Component
     {

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Acceleration = 5, Impulse = 1 }
 
     public class Rigidbody : Component
     {
@@ -16,7 +16,7 @@ namespace UnityEngine
         [SerializeField] bool useGravityValue = true;
         [SerializeField] bool isKinematicValue;
 
-        Vector3 force, acceleration, velocityChange;
+        Vector3 acceleration, velocityChange;
         bool hasMovePosition, hasMoveRotation;
         Vector3 movePosition;
         Quaternion moveRotation;
@@ -31,14 +31,12 @@ namespace UnityEngine
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         // Applied at the next physics step.
-        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 f, ForceMode mode)
         {
             switch (mode)
             {
-                case ForceMode.Force: force += f; break;
                 case ForceMode.Acceleration: acceleration += f; break;
                 case ForceMode.Impulse: velocityChange += f / mass; break;
-                case ForceMode.VelocityChange: velocityChange += f; break;
             }
         }
 
@@ -64,7 +62,7 @@ namespace UnityEngine
             hasMovePosition = hasMoveRotation = false;
             if (!isKinematic)
             {
-                Vector3 v = velocity + velocityChange + (force / mass + acceleration) * dt;
+                Vector3 v = velocity + velocityChange + acceleration * dt;
                 if (useGravity)
                     v += Physics.gravity * dt;
                 velocity = v;
@@ -74,7 +72,7 @@ namespace UnityEngine
                 if (w > 1e-6f)
                     transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, angularVelocity / w) * transform.rotation;
             }
-            force = acceleration = velocityChange = Vector3.zero;
+            acceleration = velocityChange = Vector3.zero;
         }
     }
 
@@ -149,21 +147,18 @@ namespace UnityEngine
         [SerializeField] Vector3 centerValue;
         [SerializeField] float radiusValue = 0.5f;
         [SerializeField] float heightValue = 2f;
-        [SerializeField] int directionValue = 1;
 
         public Vector3 center { get => centerValue; set => centerValue = value; }
         public float radius { get => radiusValue; set => radiusValue = value; }
         public float height { get => heightValue; set => heightValue = value; }
-        public int direction { get => directionValue; set => directionValue = value; }
 
+        // Along the local y axis.
         internal override bool Segment(out Vector3 a, out Vector3 b, out float r)
         {
-            Vector3 axis = directionValue == 0 ? Vector3.right : directionValue == 2 ? Vector3.forward : Vector3.up;
-            Vector3 s = transform.lossyScale;
-            float axisScale = Mathf.Abs(directionValue == 0 ? s.x : directionValue == 2 ? s.z : s.y);
+            float axisScale = Mathf.Abs(transform.lossyScale.y);
             r = radiusValue * MaxScale;
             float half = Mathf.Max(0f, heightValue * axisScale * 0.5f - r);
-            Vector3 c = transform.TransformPoint(centerValue), w = transform.rotation * axis;
+            Vector3 c = transform.TransformPoint(centerValue), w = transform.rotation * Vector3.up;
             a = c - w * half;
             b = c + w * half;
             return true;
@@ -272,21 +267,11 @@ namespace UnityEngine
             collider = other;
         }
 
-        public Collider collider { get; }
+        readonly Collider collider;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
-    public struct RaycastHit
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
-        public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-    }
+    public struct RaycastHit { }
 
     public struct LayerMask
     {
@@ -316,35 +301,30 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static Vector3 gravity { get; } = new Vector3(0f, -9.81f, 0f);
 
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static void Reset()
         {
             touching.Clear();
-            gravity = new Vector3(0f, -9.81f, 0f);
         }
 
-        // The nearest collider (trigger or not) on the layers of the mask that the ray enters within maxDistance.
+        // Whether the ray enters a collider (trigger or not) on the layers of the mask within maxDistance.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default;
             Vector3 dir = direction.normalized;
             if (dir.sqrMagnitude == 0f)
                 return false;
-            bool hit = false;
             foreach (Collider c in LiveColliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0)
                     continue;
-                if (c.Ray(origin, dir, out float t, out Vector3 n) && t <= maxDistance && (!hit || t < hitInfo.distance))
-                {
-                    hit = true;
-                    hitInfo = new RaycastHit { point = origin + dir * t, normal = n, distance = t, collider = c };
-                }
+                if (c.Ray(origin, dir, out float t, out _) && t <= maxDistance)
+                    return true;
             }
-            return hit;
+            return false;
         }
 
         static List<Collider> LiveColliders() =>
@@ -413,7 +393,7 @@ namespace UnityEngine
         const float Skin = 1e-3f;
 
         // Whether two colliders touch; if so the normal (pointing from b to a) and the depth to push a out of b
-        // (negative when they only touch within the skin).
+        // (negative when they only touch within the skin). Two boxes are never tested: no box collider has a rigidbody.
         internal static bool Contact(Collider a, Collider b, out Vector3 normal, out float depth)
         {
             normal = Vector3.up;
@@ -433,7 +413,7 @@ namespace UnityEngine
                     normal = -normal;
                 return hit;
             }
-            return BoxBox((BoxCollider)a, (BoxCollider)b, out normal, out depth);
+            throw new NotSupportedException("No contact test between two box colliders.");
         }
 
         static bool Separate(Vector3 d, float radius, out Vector3 normal, out float depth)
@@ -509,38 +489,6 @@ namespace UnityEngine
             Vector3 local = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
             normal = box.transform.rotation * (local * sign);
             depth = pen[axis] + r;
-            return true;
-        }
-
-        // Separating axes of two oriented boxes; the normal points from b to a.
-        static bool BoxBox(BoxCollider a, BoxCollider b, out Vector3 normal, out float depth)
-        {
-            Quaternion qa = a.transform.rotation, qb = b.transform.rotation;
-            Vector3[] ax = { qa * Vector3.right, qa * Vector3.up, qa * Vector3.forward };
-            Vector3[] bx = { qb * Vector3.right, qb * Vector3.up, qb * Vector3.forward };
-            Vector3 ha = a.Half, hb = b.Half, d = a.WorldCenter - b.WorldCenter;
-            List<Vector3> axes = ax.Concat(bx).ToList();
-            foreach (Vector3 u in ax)
-                foreach (Vector3 v in bx)
-                    axes.Add(Vector3.Cross(u, v));
-            normal = Vector3.up;
-            depth = float.PositiveInfinity;
-            foreach (Vector3 raw in axes)
-            {
-                if (raw.sqrMagnitude < 1e-8f)
-                    continue;
-                Vector3 l = raw.normalized;
-                float ra = ha.x * Mathf.Abs(Vector3.Dot(ax[0], l)) + ha.y * Mathf.Abs(Vector3.Dot(ax[1], l)) + ha.z * Mathf.Abs(Vector3.Dot(ax[2], l));
-                float rb = hb.x * Mathf.Abs(Vector3.Dot(bx[0], l)) + hb.y * Mathf.Abs(Vector3.Dot(bx[1], l)) + hb.z * Mathf.Abs(Vector3.Dot(bx[2], l));
-                float dist = Vector3.Dot(d, l), overlap = ra + rb - Mathf.Abs(dist);
-                if (overlap <= -Skin)
-                    return false;
-                if (overlap < depth)
-                {
-                    depth = overlap;
-                    normal = dist >= 0f ? l : -l;
-                }
-            }
             return true;
         }
 
