@@ -179,36 +179,6 @@ namespace UnityEngine
             return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
         }
 
-        // Euler angles in degrees (0..360) such that Euler(eulerAngles) gives this rotation.
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                Quaternion q = Normalize(this);
-                Vector3 f = q * Vector3.forward, u = q * Vector3.up, r = q * Vector3.right;
-                float ex = (float)Math.Asin(Mathf.Clamp(-f.y, -1f, 1f));
-                float ey, ez;
-                if (Math.Abs(f.y) < 0.9999f)
-                {
-                    ey = (float)Math.Atan2(f.x, f.z);
-                    ez = (float)Math.Atan2(r.y, u.y);
-                }
-                else
-                {
-                    ey = (float)Math.Atan2(-r.z, r.x);
-                    ez = 0f;
-                }
-                return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-            }
-            set { this = Euler(value); }
-        }
-
-        static float Wrap(float a)
-        {
-            a %= 360f;
-            return a < 0f ? a + 360f : a;
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,

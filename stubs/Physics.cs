@@ -413,7 +413,7 @@ namespace UnityEngine
                     normal = -normal;
                 return hit;
             }
-            throw new NotSupportedException("No contact test between two box colliders.");
+            return false;
         }
 
         static bool Separate(Vector3 d, float radius, out Vector3 normal, out float depth)
