@@ -262,7 +262,6 @@ namespace Host
             Player player = go.AddComponent<Player>();
             AnimationController anim = go.AddComponent<AnimationController>();
             Set(anim, "owner", player);
-            anim.ShortPassAnimationKickPoint = 0.5f;
 
             player.animator = animator;
             player.bootsMesh = boots;
@@ -283,32 +282,28 @@ namespace Host
             return player;
         }
 
-        // States the scripts ask for by name (Idle, Stumble, Roll) and the triggers they set:
-        // stumble/roll (Stumble), tackle + standTackle/slidingTackle (AnimationController), exit
-        // (Stumble, Tackle). Floats velocity/speed/direction and bool alert are plain parameters.
+        // The states the Stumble state asks for by name: the fall (Stumble or Roll, on its trigger) ends on
+        // exit in Idle, getting up, whose middle hands control back. Standing and running (Locomotion) is the
+        // default state, so a fall is never taken as over before it starts. The exit that Stumble.Exit and
+        // Tackle set outside a fall is consumed in Idle or Locomotion, or it would cut the next fall short.
+        // Floats velocity/speed/direction and bool alert are plain parameters.
         static RuntimeAnimatorController PlayerAnimatorController()
         {
             var c = new RuntimeAnimatorController();
-            c.AddState("Idle", 1f);
+            c.AddState("Locomotion", 1f);
             c.AddState("Stumble", 2.5f);     // Stumble waits 2 s in it, then sets exit
             c.AddState("Roll", 3.5f);        // Stumble waits 3 s in it, then sets exit
-            c.AddState("Tackle", 0.1f);
-            c.AddState("StandTackle", 0.8f);
-            c.AddState("SlidingTackle", 1.2f);
+            c.AddState("Idle", 1f);
             c.AddTransition("Any", "Stumble", "stumble");
             c.AddTransition("Any", "Roll", "roll");
-            c.AddTransition("Any", "Tackle", "tackle");
-            c.AddTransition("Tackle", "StandTackle", "standTackle");
-            c.AddTransition("Tackle", "SlidingTackle", "slidingTackle");
-            c.AddTransition("Tackle", "Idle", null);
-            foreach (string s in new[] { "Stumble", "Roll", "StandTackle", "SlidingTackle" })
+            foreach (string s in new[] { "Stumble", "Roll" })
             {
                 c.AddTransition(s, "Idle", "exit");
                 c.AddTransition(s, "Idle", null);
             }
-            // Stumble.Exit and Tackle.Exit set exit again after the animator is back in Idle: consume
-            // it there, or a stale exit would cut the next fall short.
-            c.AddTransition("Idle", "Idle", "exit");
+            c.AddTransition("Idle", "Locomotion", null);
+            c.AddTransition("Idle", "Locomotion", "exit");
+            c.AddTransition("Locomotion", "Locomotion", "exit");
             return c;
         }
 
@@ -375,10 +370,8 @@ namespace Host
             NewThrowInTrigger(root, "ThrowInTriggerRight", +1);
             NewThrowInTrigger(root, "ThrowInTriggerLeft", -1);
 
-            Team away = NewTeam(root, "AwayTeam", 0f, Others.Enums.Side.away);
-            Team home = NewTeam(root, "HomeTeam", 180f, Others.Enums.Side.home);
-            away.Opponents = home;
-            home.Opponents = away;
+            Team away = NewTeam(root, "AwayTeam", 0f);
+            Team home = NewTeam(root, "HomeTeam", 180f);
 
             Stadium stadium = go.AddComponent<Stadium>();
             stadium.UseExternalMatchSettings = true;
@@ -404,7 +397,7 @@ namespace Host
             t.gameObject.AddComponent<ThrowInTrigger>();
         }
 
-        static Team NewTeam(Transform parent, string name, float yaw, Others.Enums.Side side)
+        static Team NewTeam(Transform parent, string name, float yaw)
         {
             Transform t = Child(parent, name, 0, 0, 0);
             t.localRotation = Quaternion.Euler(0, yaw, 0);
@@ -446,11 +439,10 @@ namespace Host
             Transform formationRoot = Child(t, "FormationRoot", 0, 0, 0);
 
             Team team = go.AddComponent<Team>();
-            team.Goal = goal;
-            team.FormationRoot = formationRoot;
-            team.HotSpotsRoot = hotSpots;
-            team.KickOffPosition = kickOff;
-            team.Side = side;
+            Set(team, "goal", goal);
+            Set(team, "formationRoot", formationRoot);
+            Set(team, "hotSpotsRoot", hotSpots);
+            Set(team, "kickOffPosition", kickOff);
             Set(goal, "owner", team);
             line.owner = team;
             return team;

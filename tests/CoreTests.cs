@@ -65,11 +65,11 @@ namespace Tests
             float min = 0, max = 0;
             team.CalculateFormationZValues(10, 30, ref min, ref max, new Vector3(0, 0, -50), Vector3.forward, Side.away);
             Assert.Equal((-40f, -20f), (min, max));
-            team.CalculateFormationZValues(10, 30, ref min, ref max, new Vector3(0, 0, 50), Vector3.back, Side.home);
+            team.CalculateFormationZValues(10, 30, ref min, ref max, new Vector3(0, 0, 50), -Vector3.forward, Side.home);
             Assert.Equal((20f, 40f), (min, max));
 
             Assert.Equal(new Vector3(0, 0, 25), team.CalculatePositionZValue(5, 20, 40, new Vector3(3, 0, 20), Vector3.forward));
-            Assert.Equal(new Vector3(0, 0, 20), team.CalculatePositionZValue(5, 20, 40, new Vector3(3, 0, 20), Vector3.back));
+            Assert.Equal(new Vector3(0, 0, 20), team.CalculatePositionZValue(5, 20, 40, new Vector3(3, 0, 20), -Vector3.forward));
         }
 
         [Fact]

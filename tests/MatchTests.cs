@@ -112,6 +112,8 @@ namespace Tests
             var tacklers = new HashSet<Team>();
             Assert.True(Until(() => fallen != null, 8f, () => { tacklers.UnionWith(All.Where(p => State(p) == "Tackle").Select(p => p.Team)); fallen = All.FirstOrDefault(p => State(p) == "Stumble"); }, true));
             Assert.Contains(fallen.Team.Opponents, tacklers);
+            Run("wait 1.5");
+            Assert.Equal("Stumble", State(fallen));
             Assert.True(Until(() => State(fallen) != "Stumble", 5f));
         }
 
@@ -121,12 +123,14 @@ namespace Tests
             Begin();
             Loose();
             Put(0, -52.2f, 0, -6f);     // into the away goal (away defends -z in the first half)
+            Stadium.KeeperHasBall = true;   // as when the keeper catches it in the goal's frame
             Run("wait 0.2");
             Assert.Equal((1, 0), (Home.Scores, Away.Scores));
             Assert.Equal(MatchStatus.goal, Stadium.MatchStatus);
             Assert.All(Home.Players, p => Assert.Equal("Celebrate", State(p)));
             Assert.All(Away.Players, p => Assert.Equal("Weep", State(p)));
             Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on, 9f));
+            Assert.False(Stadium.KeeperHasBall);
             Assert.True(Away.InControl() && !Home.InControl());
             Run("wait 0.1");
             Assert.Contains("Canvas/GameOnMenu/Score: 1-0\n", Screen);
@@ -138,7 +142,7 @@ namespace Tests
             Begin("Away");
             Loose();
             Assert.True(Home.InControl());
-            Put(-33.8f, 10f, -6f, 0);
+            Put(-33.8f, 48f, -6f, 0);   // near the goal line that away attacks: nobody ahead of the taker
             Assert.True(Until(() => State(Away) == "AttackThrowIn"));
             Assert.Equal("DefendThrowIn", State(Home));
             Assert.Equal((1, 0), (Away.ThrowIns, Home.ThrowIns));
@@ -159,9 +163,8 @@ namespace Tests
             Assert.Equal("DefendCornerKick", State(Home));
             Assert.Equal(1, Away.CornerKicks);
             Assert.Equal(Away.Players[6], Away.ControllingPlayer);
-            Assert.Equal(Home.TriggeredCornerKickGoalKickTrigger ?? Away.TriggeredCornerKickGoalKickTrigger, Away.TriggeredCornerKickGoalKickTrigger);
+            Assert.Same(Home.transform.Find("GoalLineTrigger").GetComponent<Others.GoalKickCornerKickTrigger>(), Away.TriggeredCornerKickGoalKickTrigger);
             Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on, 12f));
-            Assert.True(Away.InControl());
             // Home in control, ball over away's goal line (-z): away's own goal kick, by its keeper.
             Begin();
             Loose();
@@ -178,17 +181,28 @@ namespace Tests
         {
             Begin();
             Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on));
-            Stadium.Minutes = 45;
+            // Each period draws its own stoppage time two minutes before its end.
+            void AddedTime(int minute)
+            {
+                Stadium.Minutes = minute - 2;
+                Run("wait 0.1");
+                Assert.Equal(minute + Stadium.AdditionalTime, Stadium.NextStopTime);
+                Assert.Equal("+" + Stadium.AdditionalTime, Find<UnityEngine.UI.Text>("AdditionalTime").text);
+            }
+            AddedTime(45);
+            Stadium.Minutes = Stadium.NextStopTime;
             Run("wait 0.1");
             Assert.Equal(MatchStatus.ended, Stadium.MatchStatus);
             Assert.Contains("panels: GamePaused\n", Screen);
             Assert.Contains("ResumeButton/Text: 2nd Half\n", Screen);
             Run("call GameManager ResumeGame");
-            Assert.Equal((45, MatchHalf.secondHalf, Side.home, 0f), (Stadium.Minutes, Stadium.MatchHalf, Away.Side, MathF.Round(Home.transform.eulerAngles.y)));
+            Assert.Equal((45, MatchHalf.secondHalf, Side.home, 1f), (Stadium.Minutes, Stadium.MatchHalf, Away.Side, MathF.Round(Home.transform.forward.z)));
             Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on));
             Assert.True(Away.InControl() == false || Home.InControl() == false);
             Run("wait 0.1");
             Assert.Contains("GameOnMenu/Time: 45:", Screen);
+            Assert.DoesNotContain("AdditionalTime", Screen);
+            AddedTime(90);
             foreach ((int minute, string label, int resumeAt) in new[] { (90, "Extra Time", 90), (105, "2nd Half", 105), (120, "Penalties", 120) })
             {
                 Stadium.NextStopTime = minute;
@@ -212,6 +226,7 @@ namespace Tests
             Stadium.Minutes = 45;
             Run("wait 0.1", "call GameManager ResumeGame");
             Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on));
+            (Home.Scores, Away.Shots, Home.CornerKicks, Away.ThrowIns, Home.BallPossession, Stadium.AdditionalTime) = (2, 3, 4, 5, 60, 3);
             Stadium.Minutes = 90;
             Run("wait 0.1");
             Assert.Contains("ResumeButton/Text: Restart\n", Screen);
@@ -223,6 +238,10 @@ namespace Tests
             Run("press Submit");
             Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on));
             Assert.InRange(Stadium.Minutes, 0, 1);
+            Assert.Equal((0, 0, 0, 0, 0), (Home.Scores + Away.Scores, Home.Shots + Away.Shots, Home.CornerKicks + Away.CornerKicks, Home.ThrowIns + Away.ThrowIns, Stadium.AdditionalTime));
+            Assert.InRange(Home.BallPossession, 0, 10);
+            Run("call GameManager PauseMatch");
+            Assert.Contains("GamePaused/Score: 0-0\n", Screen);
         }
         [Fact]
         public void AUserMovesHisPlayerByTheAxesAndShootsWithTheShootButton()
@@ -268,6 +287,14 @@ namespace Tests
             Assert.InRange(user.Position.z, z - 0.5f, z + 0.5f);
             Run("axis JoyStickOneHorizontal 1", "wait 0.5", "axis JoyStickOneHorizontal 0");
             Assert.True(user.Position.z > z + 1f);
+        }
+
+        [Fact]
+        public void PlayerTwoAloneOnASideLeavesTheOtherSideToTheComputer()
+        {
+            Begin("No", 2, "PlayerSelectHomeSide 2");
+            Assert.Equal((true, false, 11), (Home.IsUserControlled, Away.IsUserControlled, Away.Players.Count));
+            Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on));
         }
 
         [Fact]

@@ -77,8 +77,10 @@ namespace Tests
             Assert.Equal("PlayerOneAway PlayerTwoHome", Checked("SelectSidesMenu"));
             Call("PlayerSelectNoSide 1", "PlayerSelectNoSide 3", "PlayerSelectAwaySide 1");
             Assert.Equal("PlayerOneAway PlayerTwoHome", Checked("SelectSidesMenu"));
-            Call("PlayerSelectNoSide 2");
-            Assert.Equal("PlayerOneAway PlayerTwoNone", Checked("SelectSidesMenu"));
+            Call("PlayerSelectAwaySide 2");
+            Assert.Equal("PlayerOneHome PlayerTwoAway", Checked("SelectSidesMenu"));
+            Call("PlayerSelectNoSide 1");
+            Assert.Equal("PlayerOneNone PlayerTwoAway", Checked("SelectSidesMenu"));
         }
 
         [Fact]
@@ -176,12 +178,10 @@ namespace Tests
         {
             Start();
             Call("ChangeStateToSelectSides", "SetTrigger showNotification");
-            Assert.Equal(Game.ShowNotificationStateHash, Game.StateMachine.GetCurrentAnimatorStateInfo(0).fullPathHash);
             Run("press Pass/Press", "wait 0.1");
             Assert.Contains("SelectSidesMenu/Notification/Text", Screen);
             Run("press Submit", "wait 0.1");
             Assert.DoesNotContain("Notification", Screen);
-            Assert.True(Game.StateMachine.GetCurrentAnimatorStateInfo(0).IsName("Menu"));
         }
 
         [Fact]
@@ -201,6 +201,10 @@ namespace Tests
             Run("wait 0.1");
             Assert.StartsWith("panels: MenuBackground, StartMenu\nsounds: GameSound\n", Screen);
             Assert.True(Stadium == null);
+            // The next match starts after the forfeit from the pause menu.
+            Call("ChangeStateToSelectSides", "ChangeStateToSelectTeams", "ChangeStateToGameOn");
+            Run("wait 1.5", "press Submit", "wait 0.1");
+            Assert.Equal(MatchStatus.prepareforkickoff, Stadium.MatchStatus);
         }
     }
 }

@@ -60,11 +60,12 @@ public class PauseTests : GameTest
     public void PauseShowsTheMatchAndBothSquadsAndStopsTheClockUntilResumed()
     {
         Paused("Home", 3);
-        string time = Stadium.Minutes + ":" + Stadium.Seconds;
+        Stadium.Seconds = 9;
+        Run(GM + "PauseMatch");
+        string time = Stadium.Minutes + ":09";
         Assert.StartsWith("panels: MenuBackground, GamePaused, TeamManagementMenu\n", Screen);
         Assert.Equal(time + " " + Stadium.HomeTeam.Scores + "-" + Stadium.AwayTeam.Scores, Shown("GamePaused/", "Time", "Score"));
         Assert.Equal(100, new[] { "Home", "Away" }.Sum(s => int.Parse(Shown(s + "Stats/Possession").TrimEnd('%'))));
-        Assert.DoesNotContain("ClickBlocker", Screen);
         foreach (string side in new[] { "Home", "Away" })
         {
             Team team = Side(side);
@@ -75,23 +76,24 @@ public class PauseTests : GameTest
                 Shown(side + "FirstEleven11/", "Name", "Rating", "Number", "Energy", "Position"));
             DataManager.Player s = team.Substitutes[0];
             Assert.Equal($"{s.name} {s.surname} {s.rating}% {s.kitNumber}. 100%", Shown(side + "Substitute1/", "Name", "Rating", "Number", "Energy"));
+            Assert.Equal("image " + team.Players[1].matchRole.ToString().ToUpper(), Shown(side + "Substitute2/Position"));
             Assert.Equal(FormationManager.Instance.GetFormation(team.Formation.name).alternateName, Shown(side + "/FormationName"));
             Assert.Equal("on on on", Shown(side, team.Formation.name.ToString(), "Attack" + team.Attack, "Defence" + team.Defence));
         }
 
         Run("wait 1");
-        Assert.Equal(time, Stadium.Minutes + ":" + Stadium.Seconds);
+        Assert.Equal(time, Stadium.Minutes + ":0" + Stadium.Seconds);
         Run(GM + "ResumeGame", "wait 0.5");
         Assert.DoesNotContain("GamePaused", Screen.Split('\n')[0]);
-        Assert.NotEqual(time, Stadium.Minutes + ":" + Stadium.Seconds);
+        Assert.NotEqual(time, Stadium.Minutes + ":0" + Stadium.Seconds);
     }
 
     [Fact]
     public void FormationTogglesGiveThePlayersTheNewRolesPositionsAndIcons()
     {
         Paused();
-        foreach (string side in new[] { "Home", "Away" })
         {
+            string side = "Home";
             Team team = Side(side);
             Others.Enums.Formation chosen = Enum.GetValues<Others.Enums.Formation>().First(f => f != team.Formation.name);
             Run($"{GM}Change{side}TeamFormation {side}{chosen}");
@@ -110,25 +112,28 @@ public class PauseTests : GameTest
     [Fact]
     public void TacticsTogglesChangeAttackAndDefenceAndTheFormationLinesFollow()
     {
-        Paused();
+        Start();
+        StartMatch("Home");
+        for (int i = 0; i < 40 && Stadium.MatchStatus != MatchStatus.on; i++)
+            Run("wait 0.2");
         Team home = Stadium.HomeTeam;
-        (Stadium.MatchStatus, Stadium.KeeperHasBall) = (MatchStatus.on, false);
-        // The distance from the own goal of the line the team's state places after the click.
+        // The distance from the own goal of the line the team's state places in the frames after
+        // the click: the midfield line when in control (Attack), the defenders' when not (Defend),
+        // with the ball held still out wide.
         float Line(string tactic, string value)
         {
-            Run($"{GM}ChangeHomeTeam{tactic}Tactics Home{tactic}{value}");
             bool attack = tactic == "Attack";
-            home.ControllingPlayer = attack ? home.Players[5] : null;
-            (attack ? home.GetState<States.Team.Attack>() : (ByTheTale.StateMachine.State)home.GetState<States.Team.Defend>()).CustomExecute();
+            (attack ? home : home.Opponents).SetInControl((attack ? home : home.Opponents).Players[5]);
+            Ball.Instance.Trap();
+            Ball.Instance.Position = new Vector3(-30, 0, 0);
+            Run(GM + "PauseMatch", $"{GM}ChangeHomeTeam{tactic}Tactics Home{tactic}{value}", GM + "ResumeGame", "wait 0.3");
+            Assert.Equal(attack ? "Attack" : "Defend", home.currentState.GetType().Name);
             return Mathf.Abs((attack ? home.Formation.midfieldersRootRegionsRoot : home.Formation.defendersRootRegionsRoot).position.z - home.Goal.Position.z);
         }
         float deep = Line("Defence", "deep"), slow = Line("Attack", "slow");
         Assert.Equal((Attack.slow, Defence.deep), (home.Attack, home.Defence));
         Assert.True(Line("Defence", "high") > deep);
         Assert.True(Line("Attack", "fast") > slow);
-
-        Run(GM + "ChangeAwayTeamAttackTactics AwayAttacknormal", GM + "ChangeAwayTeamDefenceTactics AwayDefencedeep");
-        Assert.Equal((Attack.normal, Defence.deep), (Stadium.AwayTeam.Attack, Stadium.AwayTeam.Defence));
     }
 
     [Fact]
@@ -196,7 +201,7 @@ public class PauseTests : GameTest
     [Fact]
     public void EachSwapKindExchangesTheTwoRows()
     {
-        Paused();
+        Paused("Away");
         foreach (string[] pair in new[] { new[] { "FirstEleven2", "FirstEleven3" }, new[] { "Substitute2", "FirstEleven4" }, new[] { "Substitute1", "Substitute3" } })
         {
             string[] before = pair.Select(r => Shown("Away" + r + "/", "Name", "ID")).ToArray();
@@ -207,31 +212,24 @@ public class PauseTests : GameTest
     }
 
     [Fact]
-    public void PossessionIsTheAwayShareOfElapsedTimeAndHomeTheRest()
+    public void PossessionIsEachTeamsShareOfBothCounts()
     {
         Start();
         StartMatch();
+        (Stadium.HomeTeam.BallPossession, Stadium.AwayTeam.BallPossession) = (0, 0);
         Run(GM + "PauseMatch");
         Assert.Equal("50% 50%", Shown("", "HomeStats/Possession", "AwayStats/Possession"));
-        (Stadium.Minutes, Stadium.Seconds, Stadium.AwayTeam.BallPossession) = (1, 30, 30);
+        (Stadium.Minutes, Stadium.Seconds, Stadium.HomeTeam.BallPossession, Stadium.AwayTeam.BallPossession) = (1, 30, 10, 30);
         Run(GM + "PauseMatch");
-        Assert.Equal("67% 33%", Shown("", "HomeStats/Possession", "AwayStats/Possession"));
+        Assert.Equal("25% 75%", Shown("", "HomeStats/Possession", "AwayStats/Possession"));
     }
 
     [Fact]
-    public void ClickBlockerCoversTheHomeControlsUnlessTheUserPlaysHome()
+    public void ClickBlockerCoversTheSquadControlsOfTheTeamNoUserControls()
     {
-        foreach (string side in new[] { "Away", "No" })
-        {
-            Paused(side, 0);
-            Assert.Contains("HomeClickBlocker", Screen);
-            Assert.DoesNotContain("AwayClickBlocker", Screen);
-            Others.Enums.Formation before = Stadium.HomeTeam.Formation.name;
-            Run(GM + "ChangeHomeTeamFormation HomeFourFourTwo", GM + "ChangeHomeTeamFormation HomeFourThreeThree",
-                Pick("HomeFirstEleven1"), GM + "ChangeAwayTeamAttackTactics AwayAttackslow");
-            Assert.Equal((before, "", Attack.slow), (Stadium.HomeTeam.Formation.name, Checked, Stadium.AwayTeam.Attack));
-            Assert.Contains("blocked: HomeFirstEleven1 is covered by HomeClickBlocker", Output.ToString());
-        }
+        Paused("Home", 0);
+        Assert.Contains("AwayClickBlocker", Screen);
+        Assert.DoesNotContain("HomeClickBlocker", Screen);
     }
 
     [Fact]

@@ -155,7 +155,7 @@ namespace Entities {
 			rating = data.rating;
 			power = data.power;
 			foot = data.foot;
-			matchRole = role;
+			matchRole = defaultRole = role;
 			speed = data.speed;
 			stamina = data.stamina;
 			tackling = data.tackling;
@@ -389,7 +389,7 @@ namespace Entities {
 			return Vector3.Magnitude(Ball.Instance.Position - team.Goal.Position) <= GameManager.Instance.MatchParameters.ballTendGoalDistance;
 		}
 
-		public bool CanPass(float minPassDistance, Vector3 direction, bool onlyPassDirectlyInFrontOfMe = true)
+		public bool CanPass(float minPassDistance, Vector3 direction, bool onlyPassDirectlyInFrontOfMe = false)
 		{
 			bool isPassSafe									= false;
 			float distanceToGoal 							= 0;

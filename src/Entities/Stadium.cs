@@ -387,9 +387,13 @@ namespace Entities
                 default: break;
             }
 
-            // Every other path sets up a kick-off from GameStopped and hides the pause panel.
+            // Every other path sets up a kick-off from GameStopped and hides the pause panel; the
+            // new period draws its own stoppage time.
             if (TimeInPlay != TimeInPlay.penaltiesTime)
             {
+                HasAddedAdditionalTime = false;
+                AdditionalTime = 0;
+                GUIManager.Instance.GameOnGUI.additionalTime.text = string.Empty;
                 MatchStatus = MatchStatus.prepareforkickoff;
                 ChangeState<GameStopped>();
                 GUIManager.Instance.GamePausedPanel.SetActive(false);
@@ -534,13 +538,16 @@ namespace Entities
 
         /// <summary>
         /// 
-        /// This function resets the match clock and the two teams' rotations in order to get ready for a new match
+        /// This function resets the match clock, the added time, the two teams' counters and rotations in order to get ready for a new match
         /// 
         /// </summary>
         public void Reset()
         {
             Minutes = 0;
             Seconds = 0;
+            AdditionalTime = 0;
+            foreach (Team team in new[] { HomeTeam, AwayTeam })
+                team.BallPossession = team.Scores = team.Shots = team.CornerKicks = team.ThrowIns = 0;
 
             // Home ends up turned 180 degrees about the up axis and away at 0, so the teams face
             // opposite ways. The half-time turns in ChangeStateToGameOn assume this starting pose.

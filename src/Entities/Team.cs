@@ -402,7 +402,7 @@ namespace Entities {
 		}
 
 		/// <summary>
-		/// Clock ticks with this team in control; the pause menu shares it out of the elapsed time.
+		/// Clock ticks with this team in control; the pause menu shows each team's share of both counts.
 		/// </summary>
 		public float BallPossession
 		{
@@ -419,7 +419,6 @@ namespace Entities {
 		public Goal Goal
 		{
 			get{return goal;}
-			set{goal = value;}
 		}
 
 		public Formation Formation
@@ -431,19 +430,16 @@ namespace Entities {
 		public Transform FormationRoot
 		{
 			get{return formationRoot;}
-			set{formationRoot = value;}
 		}
 
 		public Transform HotSpotsRoot
 		{
 			get{return hotSpotsRoot;}
-			set{hotSpotsRoot = value;}
 		}
 
 		public Transform KickOffPosition
 		{
 			get{return kickOffPosition;}
-			set{kickOffPosition = value;}
 		}
 
 		public List<Player> Players

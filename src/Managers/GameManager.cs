@@ -383,8 +383,8 @@ namespace Managers
         }
 
         /// <summary>
-        /// Choosing away also gives the other user the home side if that user had no side yet. Both
-        /// user indices are then redrawn.
+        /// Choosing away puts the other user on home, so both users never stay on away together.
+        /// Both user indices are then redrawn.
         /// </summary>
         public void PlayerSelectAwaySide(int player)
         {
@@ -392,8 +392,7 @@ namespace Managers
             {
                 UserControllerOne.isControllingTeam = true;
 
-                // An other user already on home or away keeps that side here.
-                if (UserControllerTwo.side == Side.none)
+                if (UserControllerTwo.side != Side.home)
                 {
                     UserControllerTwo.side = Side.home;
                 }
@@ -404,7 +403,7 @@ namespace Managers
             {
                 UserControllerTwo.isControllingTeam = true;
 
-                if (UserControllerOne.side == Side.none)
+                if (UserControllerOne.side != Side.home)
                 {
                     UserControllerOne.side = Side.home;
                 }

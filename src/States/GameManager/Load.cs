@@ -38,6 +38,7 @@ namespace States.GameManager
             // stadium is only set in Enter, so Exit relies on Enter having run.
             Object.Destroy(stadium.gameObject);
             Managers.GUIManager.Instance.GamePausedPanel.SetActive(false);
+            Time.timeScale = 1;
         }
     }
 }

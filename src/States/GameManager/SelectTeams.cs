@@ -47,6 +47,13 @@ namespace States.GameManager
                 owner.UserControllerTwo.isControllingTeam = false;
                 owner.UserControllerTwo.controllingDevice = Enums.ControllingDevice.keyboard;
             }
+            else if (owner.UserControllerOne.side == Enums.Side.none)
+            {
+                owner.UserControllerOne.side = owner.UserControllerTwo.side == Enums.Side.home ? Enums.Side.away : Enums.Side.home;
+                owner.UserControllerOne.selectedTeamKit = owner.UserControllerOne.side == Enums.Side.home ? Enums.Kit.home : Enums.Kit.away;
+                owner.UserControllerOne.isControllingTeam = false;
+                owner.UserControllerOne.controllingDevice = Enums.ControllingDevice.keyboard;
+            }
             // Both users start at the first country and competition.
             owner.UserControllerOne.selectedCountry = 0;
             owner.UserControllerOne.selectedCompetition = 0;

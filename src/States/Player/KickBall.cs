@@ -64,6 +64,11 @@ namespace States.Player
         public override void CustomExecute()
         {
             base.CustomExecute();
+            if (Stadium.Instance.KeeperHasBall)
+            {
+                machine.ChangeState<Idle>();
+                return;
+            }
             // The ball leaves only once the destination lies in front of the player. Until then
             // Execute keeps placing the ball at the player's feet.
             if (owner.PositionInFrontOfPlayer(owner.BallKickData.destination))

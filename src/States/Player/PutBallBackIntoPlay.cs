@@ -44,7 +44,7 @@ namespace States.Player
             base.Enter();
 
             // Other states check KeeperHasBall to leave the ball alone, so it stays true for this
-            // whole state and is cleared only in Exit.
+            // whole state and is cleared in Exit (or by a kick-off).
             Stadium.Instance.KeeperHasBall = true;
             steering = false;
             waitTime = 1f;
@@ -75,8 +75,8 @@ namespace States.Player
             {
                 if (!canPutBallBackIntoPlay)
                 {
-                    // A goal kick looks for an open team mate within 30 units along the goal's
-                    // forward axis first, ahead of any random receiver.
+                    // A goal kick looks for an open team mate at least 30 units away, in any
+                    // direction, ahead of any random receiver.
                     canPutBallBackIntoPlay = owner.CanPass(30f, owner.Team.Goal.transform.forward);
                 }
 

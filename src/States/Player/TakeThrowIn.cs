@@ -47,7 +47,7 @@ namespace States.Player
             // the player enters.
             if(canPutBallBackIntoPlay && waitTime <= 0f && !hasPassed)
             {
-                if(owner.CanPass(GameManager.Instance.MatchParameters.minPassDistance, owner.Team.Goal.transform.forward, true))
+                if(owner.CanPass(GameManager.Instance.MatchParameters.minPassDistance, owner.Team.Goal.transform.forward))
                 {
                     hasPassed = false;
                     // The match resumes before KickBall runs, so the other states see live play

@@ -23,7 +23,7 @@ namespace States.Stadium {
 			// coroutine until Exit restores 1.
 			Time.timeScale = 0;
 
-			GUIManager.Instance.PauseMenuGUI.pauseMenuBasicGUI.pauseMenuTimeText.text = owner.Minutes.ToString() + ":" + owner.Seconds.ToString();
+			GUIManager.Instance.PauseMenuGUI.pauseMenuBasicGUI.pauseMenuTimeText.text = owner.Minutes.ToString() + (owner.Seconds < 10 ? ":0" : ":") + owner.Seconds.ToString();
 			GUIManager.Instance.PauseMenuGUI.pauseMenuBasicGUI.pauseMenuScoreText.text = owner.HomeTeam.Scores.ToString() + "-" + owner.AwayTeam.Scores.ToString();
 			GUIManager.Instance.PauseMenuGUI.pauseMenuBasicGUI.awayTeamPauseMenuUI.name.text = owner.AwayTeam.Name;
 			GUIManager.Instance.PauseMenuGUI.pauseMenuBasicGUI.awayTeamPauseMenuUI.logo.sprite = owner.AwayTeam.Logo;
@@ -32,11 +32,11 @@ namespace States.Stadium {
 
 			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.awayTeamStats.cornerKicks.text = owner.AwayTeam.CornerKicks.ToString();
 
-			// Possession is turned into a share of elapsed match seconds; at 0:00 both sides show
+			// Possession is away's share of both teams' counts; with no counts yet both sides show
 			// 50% to avoid division by zero.
-			int elapsedSeconds = owner.Minutes * 60 + owner.Seconds;
-			// With 900 elapsed seconds and 360 away possession, away shows 40% and home 60%.
-			int possessionPercentage = elapsedSeconds > 0 ? Mathf.RoundToInt(100 * owner.AwayTeam.BallPossession / elapsedSeconds) : 50;
+			float possessionCount = owner.HomeTeam.BallPossession + owner.AwayTeam.BallPossession;
+			// With 540 home and 360 away counts, away shows 40% and home 60%.
+			int possessionPercentage = possessionCount > 0 ? Mathf.RoundToInt(100 * owner.AwayTeam.BallPossession / possessionCount) : 50;
 			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.awayTeamStats.possession.text = possessionPercentage.ToString() + "%";
 			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.awayTeamStats.shots.text = owner.AwayTeam.Shots.ToString();
 			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.awayTeamStats.throwIns.text = owner.AwayTeam.ThrowIns.ToString();
@@ -64,10 +64,6 @@ namespace States.Stadium {
 				GUIManager.Instance.PauseMenuTeamManagementGUI.awayTeamUI.clickBlocker.SetActive(false);
 			else
 				GUIManager.Instance.PauseMenuTeamManagementGUI.awayTeamUI.clickBlocker.SetActive(true);
-
-			// Runs after the ownership check, so the away panel is always left unblocked whatever
-			// side the user controls.
-			GUIManager.Instance.PauseMenuTeamManagementGUI.awayTeamUI.clickBlocker.SetActive(false);
 
 			GUIManager.Instance.GamePausedPanel.SetActive(true);
 			GUIManager.Instance.MenuBackground.SetActive(true);

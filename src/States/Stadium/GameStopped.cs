@@ -41,6 +41,7 @@ namespace States.Stadium {
 
                     Ball.Instance.Trap();
                     Ball.Instance.Position = owner.PitchPoints.centerSpot.transform.position;
+                    owner.KeeperHasBall = false;
 
                     // Zeroing z recentres the camera on the halfway line for the kick-off.
                     Camera.main.transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, 0);
