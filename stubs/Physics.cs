@@ -117,7 +117,7 @@ namespace UnityEngine
         }
 
         // The distance along the ray where it enters this collider, if it does (not from inside).
-        internal abstract bool Ray(Vector3 origin, Vector3 dir, out float t, out Vector3 normal);
+        internal abstract bool Ray(Vector3 origin, Vector3 dir, out float t);
     }
 
     public class SphereCollider : Collider
@@ -135,10 +135,10 @@ namespace UnityEngine
             return true;
         }
 
-        internal override bool Ray(Vector3 origin, Vector3 dir, out float t, out Vector3 normal)
+        internal override bool Ray(Vector3 origin, Vector3 dir, out float t)
         {
             Segment(out Vector3 c, out _, out float r);
-            return Physics.RaySphere(origin, dir, c, r, out t, out normal);
+            return Physics.RaySphere(origin, dir, c, r, out t);
         }
     }
 
@@ -164,15 +164,14 @@ namespace UnityEngine
             return true;
         }
 
-        internal override bool Ray(Vector3 origin, Vector3 dir, out float t, out Vector3 normal)
+        internal override bool Ray(Vector3 origin, Vector3 dir, out float t)
         {
             Segment(out Vector3 a, out Vector3 b, out float r);
-            normal = Vector3.zero;
             t = float.PositiveInfinity;
             if ((origin - Physics.ClosestOnSegment(a, b, origin)).sqrMagnitude < r * r)
                 return false;
-            if (Physics.RaySphere(origin, dir, a, r, out float ta, out Vector3 na)) { t = ta; normal = na; }
-            if (Physics.RaySphere(origin, dir, b, r, out float tb, out Vector3 nb) && tb < t) { t = tb; normal = nb; }
+            if (Physics.RaySphere(origin, dir, a, r, out float ta)) t = ta;
+            if (Physics.RaySphere(origin, dir, b, r, out float tb) && tb < t) t = tb;
             // the side: distance to the axis line equals r
             Vector3 axis = b - a;
             float len = axis.magnitude;
@@ -187,11 +186,7 @@ namespace UnityEngine
                     float tc = (-qb - Mathf.Sqrt(disc)) / (2f * qa);
                     float along = Vector3.Dot(o + dir * tc, axis);
                     if (tc >= 0f && along >= 0f && along <= len && tc < t)
-                    {
                         t = tc;
-                        Vector3 p = origin + dir * tc;
-                        normal = (p - (a + axis * along)).normalized;
-                    }
                 }
             }
             return !float.IsPositiveInfinity(t);
@@ -224,12 +219,11 @@ namespace UnityEngine
             return new Vector3(Mathf.Clamp(local.x, -h.x, h.x), Mathf.Clamp(local.y, -h.y, h.y), Mathf.Clamp(local.z, -h.z, h.z));
         }
 
-        internal override bool Ray(Vector3 origin, Vector3 dir, out float t, out Vector3 normal)
+        internal override bool Ray(Vector3 origin, Vector3 dir, out float t)
         {
             Vector3 o = ToLocal(origin), d = Quaternion.Inverse(transform.rotation) * dir, h = Half;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             int axis = -1;
-            float sign = 0f;
             for (int i = 0; i < 3; i++)
             {
                 float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z, hi = i == 0 ? h.x : i == 1 ? h.y : h.z;
@@ -238,7 +232,6 @@ namespace UnityEngine
                     if (oi < -hi || oi > hi)
                     {
                         t = 0f;
-                        normal = Vector3.zero;
                         return false;
                     }
                     continue;
@@ -249,13 +242,10 @@ namespace UnityEngine
                 {
                     tmin = near;
                     axis = i;
-                    sign = di > 0f ? -1f : 1f;
                 }
                 tmax = Mathf.Min(tmax, Mathf.Max(t1, t2));
             }
             t = tmin;
-            Vector3 n = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
-            normal = transform.rotation * (n * sign);
             return axis >= 0 && tmin >= 0f && tmin <= tmax;
         }
     }
@@ -321,7 +311,7 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0)
                     continue;
-                if (c.Ray(origin, dir, out float t, out _) && t <= maxDistance)
+                if (c.Ray(origin, dir, out float t) && t <= maxDistance)
                     return true;
             }
             return false;
@@ -492,12 +482,11 @@ namespace UnityEngine
             return true;
         }
 
-        internal static bool RaySphere(Vector3 origin, Vector3 dir, Vector3 c, float r, out float t, out Vector3 normal)
+        internal static bool RaySphere(Vector3 origin, Vector3 dir, Vector3 c, float r, out float t)
         {
             Vector3 o = origin - c;
             float b = Vector3.Dot(o, dir), cc = Vector3.Dot(o, o) - r * r, disc = b * b - cc;
             t = -b - Mathf.Sqrt(Mathf.Max(disc, 0f));
-            normal = (origin + dir * t - c).normalized;
             return cc > 0f && disc >= 0f && t >= 0f;
         }
     }
