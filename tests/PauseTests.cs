@@ -38,11 +38,16 @@ public class PauseTests : GameTest
         Run("wait " + wait, GM + "PauseMatch", "call TeamManagementMenu SetActive true");
     }
 
-    // The ball enters the away goal at 5:00: the home side scores; play goes on after the kick-off.
-    void HomeScores()
+    void KickedOff()
     {
         for (int i = 0; i < 40 && Stadium.MatchStatus != MatchStatus.on; i++)
             Run("wait 0.2");
+    }
+
+    // The ball enters the away goal at 5:00: the home side scores; play goes on after the kick-off.
+    void HomeScores()
+    {
+        KickedOff();
         Stadium.Minutes = 5;
         Stadium.AwayTeam.Goal.OnTriggerEnter(Ball.Instance.GetComponent<Collider>());
         Run("wait 0.1", "press Pass/Press", "wait 0.1", "press Pass/Press", "wait 2");
@@ -92,20 +97,17 @@ public class PauseTests : GameTest
     public void FormationTogglesGiveThePlayersTheNewRolesPositionsAndIcons()
     {
         Paused();
+        Team team = Stadium.HomeTeam;
+        Others.Enums.Formation chosen = Enum.GetValues<Others.Enums.Formation>().First(f => f != team.Formation.name);
+        Run($"{GM}ChangeHomeTeamFormation Home{chosen}");
+        Assert.Equal((chosen, 1), (team.Formation.name, team.FormationRoot.childCount));
+        Assert.Equal(FormationManager.Instance.GetFormation(chosen).alternateName, Shown("Home/FormationName"));
+        for (int i = 0; i < 11; i++)
         {
-            string side = "Home";
-            Team team = Side(side);
-            Others.Enums.Formation chosen = Enum.GetValues<Others.Enums.Formation>().First(f => f != team.Formation.name);
-            Run($"{GM}Change{side}TeamFormation {side}{chosen}");
-            Assert.Equal((chosen, 1), (team.Formation.name, team.FormationRoot.childCount));
-            Assert.Equal(FormationManager.Instance.GetFormation(chosen).alternateName, Shown(side + "/FormationName"));
-            for (int i = 0; i < 11; i++)
-            {
-                Transform kickOff = team.Formation.kickOffRoot.GetChild(i);
-                Assert.Same(kickOff, team.Players[i].FormationPositions.kickOff);
-                Assert.Equal(kickOff.name, team.Players[i].matchRole.ToString());
-                Assert.Equal("image " + kickOff.name.ToUpper(), Shown($"{side}FirstEleven{i + 1}/Position"));
-            }
+            Transform kickOff = team.Formation.kickOffRoot.GetChild(i);
+            Assert.Same(kickOff, team.Players[i].FormationPositions.kickOff);
+            Assert.Equal(kickOff.name, team.Players[i].matchRole.ToString());
+            Assert.Equal("image " + kickOff.name.ToUpper(), Shown($"HomeFirstEleven{i + 1}/Position"));
         }
     }
 
@@ -114,8 +116,7 @@ public class PauseTests : GameTest
     {
         Start();
         StartMatch("Home");
-        for (int i = 0; i < 40 && Stadium.MatchStatus != MatchStatus.on; i++)
-            Run("wait 0.2");
+        KickedOff();
         Team home = Stadium.HomeTeam;
         // The distance from the own goal of the line the team's state places in the frames after
         // the click: the midfield line when in control (Attack), the defenders' when not (Defend),
@@ -123,7 +124,8 @@ public class PauseTests : GameTest
         float Line(string tactic, string value)
         {
             bool attack = tactic == "Attack";
-            (attack ? home : home.Opponents).SetInControl((attack ? home : home.Opponents).Players[5]);
+            Team inControl = attack ? home : home.Opponents;
+            inControl.SetInControl(inControl.Players[5]);
             Ball.Instance.Trap();
             Ball.Instance.Position = new Vector3(-30, 0, 0);
             Run(GM + "PauseMatch", $"{GM}ChangeHomeTeam{tactic}Tactics Home{tactic}{value}", GM + "ResumeGame", "wait 0.3");
