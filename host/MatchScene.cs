@@ -255,9 +255,7 @@ namespace Host
             Set(steering, "seperationDistance", 2f);
             Set(steering, "collisionAvoidanceForce", 3f);
             Set(steering, "lookAheadSq", 6.25f);
-            // Seek compares slowingRadius with the desired speed (not the distance), so a radius at or
-            // below every MaxSpeed used (>= 1) leaves arrivals unslowed and avoids 0/0.
-            Set(steering, "slowingRadius", 1f);
+            Set(steering, "slowingRadius", 1f);        // Arrive slows down within this distance of its target
 
             Player player = go.AddComponent<Player>();
             AnimationController anim = go.AddComponent<AnimationController>();
@@ -425,7 +423,7 @@ namespace Host
             line.keeperSpot = Child(lineT, "KeeperSpot", 0, 0, 2f);
 
             // The kick-off taker stands just over the halfway line facing his own half, so the ball
-            // and his team mates are in front of him (KickBall passes only forward at kick-off).
+            // and his team mates are in front of him (KickBall looks for a pass ahead first).
             Transform kickOff = Child(t, "KickOffPosition", 0, 0, 0.6f);
             kickOff.localRotation = Quaternion.Euler(0, 180f, 0);
 

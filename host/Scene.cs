@@ -110,7 +110,7 @@ namespace Host
             data.UseRandomData = true;
             Set(data, "countriesRange", new DataManager.Range { min = 3, max = 6 });
             Set(data, "competitionsRange", new DataManager.Range { min = 2, max = 4 });
-            Set(data, "teamsRange", new DataManager.Range { min = 4, max = 8 });
+            Set(data, "teamsRange", new DataManager.Range { min = 4, max = 6 });   // ids 0..4, the five logos and kits
 
             FormationManager formations = Manager<FormationManager>("FormationManager", managers);
             Set(formations, "formations", MatchScene.Formations());

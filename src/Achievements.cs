@@ -112,16 +112,9 @@ public class Achievements : MonoBehaviour
             c = 2;
         }
 
-        // The away length b copies the home length. For example, "3-1" gives home "3" and away
-        // Substring(2,1) = "1". "12-10" gives home "12" and away Substring(3,2) = "10".
-        if (c == 3)
-        {
-            b = 2;
-        }
-        else
-        {
-            b = 1;
-        }
+        // The away length b is the rest of the text after the dash. For example, "3-1" gives home
+        // "3" and away Substring(2,1) = "1". "10-3" gives home "10" and away Substring(3,1) = "3".
+        b = totalScoreString.Length - c;
 
         awayScoreString = totalScoreString.Substring(c, b);
 

@@ -100,8 +100,8 @@ public class SteeringBehaviours : MonoBehaviour {
     public Vector3 Seek(Vector3 position, Vector3 target, float steeringForce, float slowingRadius) {
         desiredVelocity = (target - position).normalized * maxSpeed;
 
-        float distance = desiredVelocity.magnitude;
-        if (distance <= slowingRadius) {
+        float distance = Vector3.Distance(position, target);
+        if (distance < slowingRadius) {
             desiredVelocity = desiredVelocity.normalized * maxSpeed * (distance / slowingRadius);
         }
 
@@ -118,10 +118,10 @@ public class SteeringBehaviours : MonoBehaviour {
     public Vector3 Pursuit(Vector3 position, Vector3 target, Vector3 velocity, float steeringForce, float slowingRadius) {
         float distance = Vector3.Distance(position, target); // Distanza fra noi e il bersaglio
         float prediction = distance / maxSpeed; // Predico la posizione tenendo conto della loro velocita e della distanza
-        Vector3 futurePosition = position + velocity.normalized * prediction;
+        Vector3 futurePosition = target + velocity.normalized * prediction;
 
         Debug.DrawLine(position + Vector3.up, target + Vector3.up, Color.red);
-        return Seek(futurePosition, target, steeringForce, slowingRadius);
+        return Seek(position, futurePosition, steeringForce, slowingRadius);
     }
 
     public Vector3 Seperation(float seperationDistance) {

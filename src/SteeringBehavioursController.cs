@@ -98,7 +98,7 @@ public class SteeringBehavioursController : MonoBehaviour
         
         if ( canSeperate )
         {
-            steeringBehaviours.Acceleration += steeringBehaviours.Seperation( seperationDistance );
+            steeringBehaviours.Acceleration += steeringBehaviours.Seperation( seperationDistance ) * seperationWeight;
         }
 
         if ( canPursuit )

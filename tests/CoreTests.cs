@@ -36,9 +36,29 @@ namespace Tests
                 Assert.InRange(team.players.Count, 16, 21);
                 Assert.Equal(new[] { Kit.home, Kit.away }, team.kits.Select(k => k.kit));
                 Assert.Matches("^Kits/(Black|Blue|Green|Red|White)Team/Home$", team.kits[0].kitRoot);
-                Assert.Equal(team.id == 4 || team.id == 5, team.logo == null);
+                Assert.Equal(team.kits[0].kitRoot, team.logo?.Replace("Logos/", "Kits/") + "/Home");
             }
-            Assert.All(countries.SelectMany(c => c.competitions), c => Assert.InRange(c.teams.Count, 4, 7));
+            Assert.All(countries.SelectMany(c => c.competitions), c => Assert.InRange(c.teams.Count, 4, 5));
+        }
+
+        [Fact]
+        public void RangeChecksIncludeOrExcludeBothEnds()
+        {
+            Assert.True(Others.Utilities.InBetweenInclusive(1, 1, 5));
+            Assert.True(Others.Utilities.InBetweenInclusive(5f, 1f, 5f));
+            Assert.False(Others.Utilities.InBetweenExclusive(5, 1, 5));
+            Assert.False(Others.Utilities.InBetweenExclusive(1f, 1f, 5f));
+        }
+
+        [Fact]
+        public void ArriveSlowsNearItsTargetAndPursuitLeadsAMovingTarget()
+        {
+            SteeringBehaviours steering = new GameObject("Steering").AddComponent<SteeringBehaviours>();
+            steering.Init(5f);
+            Assert.Equal(2.5f, steering.Arrive(Vector3.zero, new Vector3(0, 0, 0.5f), 10f, 1f).magnitude, 3);
+            Assert.Equal(5f, steering.Arrive(Vector3.zero, new Vector3(0, 0, 3f), 10f, 1f).magnitude, 3);
+            // A target 10 ahead running to the right is met to the right of where it is now.
+            Assert.True(steering.Pursuit(Vector3.zero, new Vector3(0, 0, 10f), new Vector3(5f, 0, 0), 10f, 0f).x > 0);
         }
 
         [Fact]

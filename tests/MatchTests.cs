@@ -129,6 +129,10 @@ namespace Tests
             Assert.Equal(MatchStatus.goal, Stadium.MatchStatus);
             Assert.All(Home.Players, p => Assert.Equal("Celebrate", State(p)));
             Assert.All(Away.Players, p => Assert.Equal("Weep", State(p)));
+            // No team mate ahead of the away taker (he faces -z): he passes to one beside him.
+            Assert.True(Until(() => State(Away) == "PrepareForKickOff", 9f));
+            for (int i = 1; i < 10; i++)
+                Away.Players[i].Position = Away.Players[i].HomePosition = Away.Players[i].SteeringBehavioursController.SteeringTarget = new Vector3(i % 2 == 0 ? 8 + i : -8 - i, 0, -1);
             Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on, 9f));
             Assert.False(Stadium.KeeperHasBall);
             Assert.True(Away.InControl() && !Home.InControl());
@@ -148,8 +152,10 @@ namespace Tests
             Assert.Equal((1, 0), (Away.ThrowIns, Home.ThrowIns));
             Player taker = Away.ControllingPlayer;
             Assert.Equal(-34f, MathF.Round(taker.Position.x));
-            Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on && Ball.Instance.RigidbodyComponent().velocity.magnitude > 1f, 10f));
-            Assert.True(Until(() => State(Away) == "Attack" || State(Away) == "Defend", 1f));
+            var home = new List<string>();
+            Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on && Ball.Instance.RigidbodyComponent().velocity.magnitude > 1f, 10f, () => home.Add(State(Home)), true));
+            Assert.True(Until(() => State(Away) == "Attack" || State(Away) == "Defend", 1f, () => home.Add(State(Home)), true));
+            Assert.Equal(new[] { "DefendThrowIn", "Defend" }, home.Distinct());
         }
 
         [Fact]

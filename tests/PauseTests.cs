@@ -45,13 +45,13 @@ public class PauseTests : GameTest
     }
 
     // The ball enters the away goal at 5:00: the home side scores; play goes on after the kick-off.
-    void HomeScores()
+    void HomeScores(string score = "1-0")
     {
         KickedOff();
         Stadium.Minutes = 5;
         Stadium.AwayTeam.Goal.OnTriggerEnter(Ball.Instance.GetComponent<Collider>());
         Run("wait 0.1", "press Pass/Press", "wait 0.1", "press Pass/Press", "wait 2");
-        Assert.Equal("1-0", Text("Score"));
+        Assert.Equal(score, Text("Score"));
     }
 
     void FullTime()
@@ -159,6 +159,9 @@ public class PauseTests : GameTest
         StartMatch("Home");
         HomeScores();
         Assert.Equal("1 goal", Text("AchievementText"));
+        // A two-digit score is read whole.
+        (Stadium.HomeTeam.Scores, Stadium.AwayTeam.Scores) = (9, 3);
+        HomeScores("10-3");
         FullTime();
         Assert.Equal("1 win", Text("AchievementText"));
         foreach (string id in new[] { "DAY_1", "GOAL_1", "WIN_1" })
@@ -166,7 +169,7 @@ public class PauseTests : GameTest
 
         Host.Program.Start(0);
         Run("wait 0.1");
-        Assert.Equal((1, 1, 1), Counts);
+        Assert.Equal((2, 1, 1), Counts);
         Assert.Equal("1 Day" + DateTime.Now.ToString("yyyyMMdd"), Text("AchievementText"));
     }
 
@@ -211,6 +214,8 @@ public class PauseTests : GameTest
             Assert.Equal(before.Reverse(), pair.Select(r => Shown("Away" + r + "/", "Name", "ID")));
         }
         Assert.Equal(Shown("Away", "FirstEleven4/ID", "Substitute2/ID"), Stadium.AwayTeam.Players[3].id + " " + Stadium.AwayTeam.Substitutes[1].id);
+        // Each player's steering force is the host's 10 scaled once, by his own speed.
+        Assert.All(Stadium.AwayTeam.Players, p => Assert.Equal(10f, p.SteeringBehavioursController.SteeringForce / p.speed, 3));
     }
 
     [Fact]

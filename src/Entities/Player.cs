@@ -492,6 +492,7 @@ namespace Entities {
 									ballKickData.ballKickType = BallKickType.shortBall;
 									ballKickData.destination = tangentPointList[t];
 									ballKickData.receiver = team.Players[i];
+									ballKickData.time = time;
 								}
 							}
 						}
@@ -737,13 +738,13 @@ namespace Entities {
 					float score 									= 0f;
 
 					// test to see if the hot spot is away or near this player
-					if(Vector3.SqrMagnitude(Ball.Instance.transform.position - this.Position) >= GameManager.Instance.MatchParameters.minPassDistance)
+					if(Vector3.Distance(team.HotSpotsRoot.GetChild(i).position, this.Position) >= GameManager.Instance.MatchParameters.minPassDistance)
 					{
 						score 			+= 1f;
 					}
 
 					// Adds 2 when no teammate other than this one already stands near the spot.
-					if(this.Team.Players.FindAll(x => x != this && Vector3.SqrMagnitude(team.HotSpotsRoot.GetChild(i).position - x.Position) <= GameManager.Instance.MatchParameters.minPassDistance).Count == 0)
+					if(this.Team.Players.FindAll(x => x != this && Vector3.Distance(team.HotSpotsRoot.GetChild(i).position, x.Position) <= GameManager.Instance.MatchParameters.minPassDistance).Count == 0)
 					{
 						score 			+= 2f;
 					}
@@ -930,10 +931,11 @@ namespace Entities {
 			rating 																= data.rating;
 			power 																= data.power;
 			foot 																= data.foot;
+			// The force was scaled by the old speed rating; it is scaled by the new one instead.
+			steeringBehavioursController.SteeringForce 							*= data.speed / speed;
 			speed 																= data.speed;
 			stamina 															= data.stamina;
 			tackling 															= data.tackling;
-			steeringBehavioursController.SteeringForce 							*= speed;
 			float range															= Managers.GameManager.Instance.MatchParameters.playerMoveFastSpeed - Managers.GameManager.Instance.MatchParameters.playerMoveNormalSpeed;
 			sprintSpeed															= Managers.GameManager.Instance.MatchParameters.playerMoveNormalSpeed + (range * speed);
 			bootsMesh.material.mainTexture										= Resources.Load("Boots/" + data.boot.ToString()) as Texture;

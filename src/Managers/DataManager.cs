@@ -66,9 +66,8 @@ namespace Managers
                 BinaryFormatter _formatter = new BinaryFormatter();
                 // The binder restricts deserialised types to ones in the Settings assembly.
                 _formatter.Binder = new SettingsBinder();
-                FileStream _fileStream = File.Open("Saves/settings.binary", FileMode.Open);
-                // The stream is closed only on success. If Deserialize throws, control goes
-                // straight to the catch with the stream still open.
+                // The stream is closed on leaving the try, also when Deserialize throws.
+                using FileStream _fileStream = File.Open("Saves/settings.binary", FileMode.Open);
                 Settings _settings = (Settings)_formatter.Deserialize(_fileStream);
                 _fileStream.Close();
                 return _settings;
@@ -160,10 +159,9 @@ namespace Managers
                 this.id = id;
                 // The int overload excludes 10, so the name length is 5 to 9.
                 name = Utilities.RandomString(UnityEngine.Random.Range(5, 10), false);
-                // The bound is re-rolled on every iteration, so the count is not one fixed draw
-                // from the range. The loop stops at the first roll that does not exceed the
-                // current count.
-                for (int _count = 0; _count < UnityEngine.Random.Range(competitionsRange.min, competitionsRange.max); _count++)
+                // The count is one draw from the range.
+                int _limit = UnityEngine.Random.Range(competitionsRange.min, competitionsRange.max);
+                for (int _count = 0; _count < _limit; _count++)
                 {
                     competitions.Add(new Competition(_count, teamsRange));
                 }
@@ -180,10 +178,10 @@ namespace Managers
             public Competition(int id, Range teamsRange)
             {
                 this.id = id;
-                // The name length is drawn from teamsRange.
-                name = Utilities.RandomString(UnityEngine.Random.Range(teamsRange.min, teamsRange.max), false);
-                // As in Country, the limit is re-rolled on each pass.
-                for (int _count = 0; _count < UnityEngine.Random.Range(teamsRange.min, teamsRange.max); _count++)
+                name = Utilities.RandomString(UnityEngine.Random.Range(5, 10), false);
+                // As in Country, the count is one draw from the range.
+                int _limit = UnityEngine.Random.Range(teamsRange.min, teamsRange.max);
+                for (int _count = 0; _count < _limit; _count++)
                 {
                     // The team id is its index within the competition. It selects both the logo
                     // and the kit folder.
@@ -218,7 +216,8 @@ namespace Managers
                 // of range.
                 shortName = name.Substring(0, UnityEngine.Random.Range(3, 4));
 
-                // Only ids 0, 1, 2, 3 and 6 get a logo path. Any other id leaves logo null.
+                // Only ids 0 to 4 get a logo path, the colours of their kits. Any other id leaves
+                // logo null.
                 switch (id)
                 {
                     case 0:
@@ -233,7 +232,7 @@ namespace Managers
                     case 3:
                         logo = "Logos/RedTeam";
                         break;
-                    case 6:
+                    case 4:
                         logo = "Logos/WhiteTeam";
                         break;
                 }
@@ -247,9 +246,10 @@ namespace Managers
                 // random one.
                 RandomlySelectKits(id);
 
-                // The limit is re-rolled on each pass (16..21 exclusive of 22), so the squad has
-                // at least 16 players. Players get ids 0 upward.
-                for (int _counter = 0; _counter < UnityEngine.Random.Range(16, 22); _counter++)
+                // The squad size is one draw from 16..21 (22 is excluded). Players get ids 0
+                // upward.
+                int _limit = UnityEngine.Random.Range(16, 22);
+                for (int _counter = 0; _counter < _limit; _counter++)
                 {
                     players.Add(new Player(_counter));
                 }
@@ -316,8 +316,8 @@ namespace Managers
                 Kit _kit = new Kit();
                 string _kitRoot = "Kits";
 
-                // Ids without a folder are replaced by a random 0..4 and tried again. A roll of 3
-                // also falls to default and re-rolls. The loop ends once it hits 0, 1, 2, 4 or 5.
+                // Ids without a folder are replaced by a random 0..4 and tried again; every roll has
+                // a folder.
                 while (true)
                 {
                     switch (id)
@@ -331,10 +331,10 @@ namespace Managers
                         case 2:
                             _kitRoot += "/GreenTeam";
                             break;
-                        case 4:
+                        case 3:
                             _kitRoot += "/RedTeam";
                             break;
-                        case 5:
+                        case 4:
                             _kitRoot += "/WhiteTeam";
                             break;
                         default:
@@ -523,9 +523,7 @@ namespace Managers
             }
             public void RandomlySelectKitTuck()
             {
-                // Range(0, 3) can return 2, which matches no case. kitTuck then keeps its previous
-                // value.
-                switch (UnityEngine.Random.Range(0, 3))
+                switch (UnityEngine.Random.Range(0, 2))
                 {
                     case 0:
                         kitTuck = KitTuck.tucked;

@@ -48,11 +48,11 @@ namespace Others
         }
 
         /// <summary>
-        /// Both ends count as inside: (5.0, 1.0, 5.0) gives true.
+        /// Both ends excluded: (5.0, 1.0, 5.0) gives false.
         /// </summary>
         public static bool InBetweenExclusive(float value, float min, float max)
         {
-            if (value >= min && value <= max)
+            if (value > min && value < max)
             {
                 return true;
             }
@@ -60,11 +60,11 @@ namespace Others
         }
 
         /// <summary>
-        /// Both ends excluded: (1, 1, 5) gives false.
+        /// Both ends included: (1, 1, 5) gives true.
         /// </summary>
         public static bool InBetweenInclusive(int value, int min, int max)
         {
-            if (value > min && value < max)
+            if (value >= min && value <= max)
             {
                 return true;
             }

@@ -55,9 +55,7 @@ namespace States.Player
                         {
                             if (owner.Team.IsPassSafeFromAllOpponents(Ball.Instance.Position, owner.Position, owner.Team.ControllingPlayer, owner.Team.ControllingPlayer.power * GameManager.Instance.MatchParameters.ballKickForce))
                             {
-                                // The squared distance is compared with minPassDistance without
-                                // squaring it. Changing one side alters which players qualify.
-                                if (Vector3.SqrMagnitude(owner.Position - owner.Team.ControllingPlayer.Position) > GameManager.Instance.MatchParameters.minPassDistance)
+                                if (Vector3.Distance(owner.Position, owner.Team.ControllingPlayer.Position) > GameManager.Instance.MatchParameters.minPassDistance)
                                 {
                                     if (requestPassWaitTime > 0)
                                     {

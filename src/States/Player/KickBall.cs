@@ -24,26 +24,23 @@ namespace States.Player
         {
             base.Enter();            
             hasKickedTheBall = false;
-            // Kick-off starts play. The loop repeats until CanPass finds a receiver, so Enter
-            // never returns if no pass is ever available.
+            // Kick-off starts play with a pass ahead, else in any direction. Without a receiver
+            // CustomExecute tries again on the next tick.
             if (Stadium.Instance.MatchStatus == MatchStatus.waitForGameOn)
             {
-                while (true)
+                if (owner.CanPass(GameManager.Instance.MatchParameters.minPassDistance, owner.transform.forward, true)
+                    || owner.CanPass(GameManager.Instance.MatchParameters.minPassDistance, owner.transform.forward))
                 {
-                    if (owner.CanPass(GameManager.Instance.MatchParameters.minPassDistance, owner.transform.forward, true))
-                    {
-                        SoundManager.Instance.PlayBallKickAC();
-                        canPass = true;
-                        Ball.Instance.Owner = owner;                        
-                        // The receiver gets its own copy of the kick data, so later changes to the
-                        // kicker's data do not move the receiver's target.
-                        owner.BallKickData.receiver.BallKickData = new Entities.Player.KickData(owner.BallKickData);
-                        owner.BallKickData.receiver.ChangeState<ReceiveBall>();
-                        Ball.Instance.Kick(owner.BallKickData);
-                        Stadium.Instance.MatchStatus = MatchStatus.on;
-                        machine.ChangeState<Idle>();
-                        break;
-                    }
+                    SoundManager.Instance.PlayBallKickAC();
+                    canPass = true;
+                    Ball.Instance.Owner = owner;                        
+                    // The receiver gets its own copy of the kick data, so later changes to the
+                    // kicker's data do not move the receiver's target.
+                    owner.BallKickData.receiver.BallKickData = new Entities.Player.KickData(owner.BallKickData);
+                    owner.BallKickData.receiver.ChangeState<ReceiveBall>();
+                    Ball.Instance.Kick(owner.BallKickData);
+                    Stadium.Instance.MatchStatus = MatchStatus.on;
+                    machine.ChangeState<Idle>();
                 }
             }
             else
@@ -64,6 +61,11 @@ namespace States.Player
         public override void CustomExecute()
         {
             base.CustomExecute();
+            if (Stadium.Instance.MatchStatus == MatchStatus.waitForGameOn)
+            {
+                Enter();
+                return;
+            }
             if (Stadium.Instance.KeeperHasBall)
             {
                 machine.ChangeState<Idle>();

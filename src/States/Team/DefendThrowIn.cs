@@ -54,10 +54,8 @@ namespace States.Team
 		{
 			base.CustomExecute();
 
-			// Goes to Attack whoever takes the throw, unlike the other set-piece states, which
-			// return to Defend.
 			if(Stadium.Instance.MatchStatus == MatchStatus.on)
-				machine.ChangeState<Attack>();
+				machine.ChangeState<Defend>();
 
 		}
 	}
