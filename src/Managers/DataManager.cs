@@ -69,7 +69,6 @@ namespace Managers
                 // The stream is closed on leaving the try, also when Deserialize throws.
                 using FileStream _fileStream = File.Open("Saves/settings.binary", FileMode.Open);
                 Settings _settings = (Settings)_formatter.Deserialize(_fileStream);
-                _fileStream.Close();
                 return _settings;
             }
             catch
