@@ -468,8 +468,6 @@ namespace Entities
             // least 11 slots. The first eleven are taken to be Players 0 to 10.
             for (int i = 0; i < 11; i++)
             {
-                #region part 0
-
                 teamUI.squadTeamManagementInfo.firstEleven[i].name.text = (team.Players[i]._name + " " + team.Players[i].surname);
                 teamUI.squadTeamManagementInfo.firstEleven[i].energy.fillAmount = team.Players[i].energy;
                 teamUI.squadTeamManagementInfo.firstEleven[i].rating.text = team.Players[i].rating.ToString() + "%";
@@ -478,23 +476,17 @@ namespace Entities
                 // name in upper case. Resources.Load returns null when no asset has that name.
                 teamUI.squadTeamManagementInfo.firstEleven[i].position.sprite = Resources.Load<Sprite>("Positions/" + team.Players[i].matchRole.ToString().ToUpper());
                 teamUI.squadTeamManagementInfo.firstEleven[i].id.text = team.Players[i].id.ToString();
-
-                #endregion
             }
 
             // Needs at least as many substitute UI slots as the team has substitutes.
             for (int j = 0; j < team.Substitutes.Count; j++)
             {
-                #region part 1
-
                 teamUI.squadTeamManagementInfo.substitutes[j].name.text = team.Substitutes[j].name + " " + team.Substitutes[j].surname;
                 teamUI.squadTeamManagementInfo.substitutes[j].energy.fillAmount = team.Substitutes[j].energy;
                 teamUI.squadTeamManagementInfo.substitutes[j].rating.text = team.Substitutes[j].rating.ToString() + "%";
                 teamUI.squadTeamManagementInfo.substitutes[j].number.text = team.Substitutes[j].kitNumber.ToString() + ".";
                 teamUI.squadTeamManagementInfo.substitutes[j].position.sprite = Resources.Load<Sprite>("Positions/" + team.Players[j].defaultRole.ToString().ToUpper());
                 teamUI.squadTeamManagementInfo.substitutes[j].id.text = team.Substitutes[j].id.ToString();
-
-                #endregion
             }
 
             teamUI.formationTeamManagementInfo.formationName.text = FormationManager.Instance.GetFormation(team.Formation.name).alternateName;
@@ -502,8 +494,6 @@ namespace Entities
             // Find returns null when no toggle id matches the formation name, and reading
             // formationToggle then throws.
             teamUI.formationTeamManagementInfo.formations.Find(x => x.id.text == team.Formation.name.ToString()).formationToggle.isOn = true;
-
-            #region part 2
 
             #region attackstyle
 
@@ -530,8 +520,6 @@ namespace Entities
 
             else if (team.Defence == Defence.deep)
                 teamUI.tacticsManagementInfo.defendingToggles.belowNormalToggle.isOn = true;
-
-                #endregion
 
                 #endregion
         }
