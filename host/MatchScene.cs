@@ -91,7 +91,7 @@ namespace Host
         }
 
         static Range R(float min, float max) => new Range { min = min, max = max };
-        static SomeParameters S(float easy, float normal, float hard) => new SomeParameters { easy = easy, normal = normal, hard = hard };
+        static DifficultyParameters S(float easy, float normal, float hard) => new DifficultyParameters { easy = easy, normal = normal, hard = hard };
         static FormationParameters F(Range defenders, Range midfielders, Range attackers) =>
             new FormationParameters { defendingPlayersRoot = defenders, midfieldersPlayersRoot = midfielders, attackingPlayersRoot = attackers };
         static FormationComponentsDistanceParameters D(float ballAndAttackers, float attackersAndMidfielders, float midfieldersAndDefenders) =>

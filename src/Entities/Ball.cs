@@ -139,11 +139,11 @@ namespace Entities
         public float FindPower(Vector3 startPos, Vector3 dest, float finalVelocity, float maxPower)
         {
             // Vi = sqrt(Vf^2 - 2a*d) (a = friction; d = distance)
-            var clampedPower = Mathf.Sqrt(Mathf.Pow(finalVelocity, 2) - 2 * friction * Vector3.Distance(startPos, dest));
+            var power = Mathf.Sqrt(Mathf.Pow(finalVelocity, 2) - 2 * friction * Vector3.Distance(startPos, dest));
             // Friction -5, distance 10 and finalVelocity 2 give sqrt(4 + 100) ≈ 10.2. Distance is
             // 3D, so a height difference counts. When capped at maxPower, the ball arrives slower
             // than finalVelocity or stops short.
-            return Mathf.Clamp(clampedPower, 0, maxPower);
+            return Mathf.Clamp(power, 0, maxPower);
         }
 
         // Vf^2 = Vi^2 + 2a*d, d = |Vf^2 - Vi^2| / 2a, where d is distance, Vf is final velocity, Vi is initial and a is friction

@@ -787,11 +787,11 @@ namespace Entities {
 
 		public Vector3 FindSupportSpotForChasingPlayer()
 		{
-			Vector3 ToBall = Team.Goal.Position - Ball.Instance.Position;
+			Vector3 toGoal = Team.Goal.Position - Ball.Instance.Position;
 
 			// Places the support player playerContainDistance from the ball, on the line towards
 			// its own goal.
-			Vector3 targetPosition = Ball.Instance.Position + (ToBall.normalized * GameManager.Instance.MatchParameters.playerContainDistance);
+			Vector3 targetPosition = Ball.Instance.Position + (toGoal.normalized * GameManager.Instance.MatchParameters.playerContainDistance);
 
 			return targetPosition;
 		}
@@ -800,12 +800,12 @@ namespace Entities {
 		{
 			// Targets a point on its own goal line, one third of the way across from the goal's x
 			// towards the ball's x. For example, goal x 0 and ball x 9 gives x 3.
-			float xPosition 				= Ball.Instance.Position.x - team.Goal.Position.x;
-			float xPoint 					= team.Goal.Position.x + (xPosition / 3f);
+			float xOffset 				= Ball.Instance.Position.x - team.Goal.Position.x;
+			float xPoint 					= team.Goal.Position.x + (xOffset / 3f);
 
-			float yPosition 				= team.Goal.Position.z;
+			float zPosition 				= team.Goal.Position.z;
 
-			return new Vector3(xPoint, 0f, yPosition);
+			return new Vector3(xPoint, 0f, zPosition);
 		}
 
 		public bool IsAheadOfAttacker()

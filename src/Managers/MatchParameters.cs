@@ -65,11 +65,11 @@ namespace Managers
 
 
         public FormationTacticsParameters formationTacticsParameters;
-        public SomeParameters lookAheadDistances;
-        public SomeParameters collisionAvoidanceForces;
+        public DifficultyParameters lookAheadDistances;
+        public DifficultyParameters collisionAvoidanceForces;
 
-        public SomeParameters formationDifficultyMoveSpeeds;
-        public SomeParameters minSafetyDistancesSq;
+        public DifficultyParameters formationDifficultyMoveSpeeds;
+        public DifficultyParameters minSafetyDistancesSq;
     }
 
     /// <summary>
@@ -77,7 +77,7 @@ namespace Managers
     /// be set to zero there.
     /// </summary>
     [System.Serializable]
-    public struct SomeParameters
+    public struct DifficultyParameters
     {
         [Range(0.1f, 25f)]
         public float easy;
