@@ -168,20 +168,20 @@ namespace States.Player
                     // The vertical axis is negated and mapped to world x, and the horizontal axis
                     // is mapped to world z, to match the pitch orientation. The stick direction is
                     // scaled by playerContainDistance to set a seek target that far away.
-                    float z = InputController.GetAxis(owner.Team.ControllingDevice, owner.Team.DeviceID, "Vertical") * -1f;
-                    float x = InputController.GetAxis(owner.Team.ControllingDevice, owner.Team.DeviceID, "Horizontal");
-                    if (z != 0 || x != 0)
+                    float vertical = InputController.GetAxis(owner.Team.ControllingDevice, owner.Team.DeviceID, "Vertical") * -1f;
+                    float horizontal = InputController.GetAxis(owner.Team.ControllingDevice, owner.Team.DeviceID, "Horizontal");
+                    if (vertical != 0 || horizontal != 0)
                     {
                         if (!owner.SteeringBehavioursController.CanSeek)
                         {
                             owner.SteeringBehavioursController.CanSeek = true;
                             owner.SteeringBehavioursController.SeekWeight = 1;
                         }
-                        owner.SteeringBehavioursController.SteeringTarget = owner.Position + new Vector3(z, 0, x) * GameManager.Instance.MatchParameters.playerContainDistance;
+                        owner.SteeringBehavioursController.SteeringTarget = owner.Position + new Vector3(vertical, 0, horizontal) * GameManager.Instance.MatchParameters.playerContainDistance;
                         owner.SteeringBehavioursController.LookTarget = owner.SteeringBehavioursController.SteeringTarget;
                         owner.SteeringBehavioursController.MaxSpeed = owner.SprintSpeed;
                     }
-                    else if(z == 0 && x == 0)
+                    else if(vertical == 0 && horizontal == 0)
                     {
                         // With the stick released the player stops in place, but only once per
                         // release, because this check fails once steering is switched off.

@@ -182,8 +182,8 @@ namespace States.Player
                 owner.PlaceBallInFrontOfPlayer();
                 if (owner.Team.IsUserControlled)
                 {
-                    float z = InputController.GetAxis(owner.Team.ControllingDevice, owner.Team.DeviceID, "Vertical") * -1;
-                    float x = InputController.GetAxis(owner.Team.ControllingDevice, owner.Team.DeviceID, "Horizontal");
+                    float vertical = InputController.GetAxis(owner.Team.ControllingDevice, owner.Team.DeviceID, "Vertical") * -1;
+                    float horizontal = InputController.GetAxis(owner.Team.ControllingDevice, owner.Team.DeviceID, "Horizontal");
                     // With no clear shot, a human shot still goes toward the opponents' goal
                     // centre. Power is sized for a shot's arrival speed but capped at the player's
                     // kick force, and the opposing keeper is told to intercept it.
@@ -215,10 +215,10 @@ namespace States.Player
                         // When no teammate lies in the stick direction, or ahead of the player if
                         // the stick is centred, the ball is kicked one unit that way to a receiver
                         // of null. Its power is clamped between zero and the player's kick force.
-                        if (!owner.CanPass(GameManager.Instance.MatchParameters.minPassDistance, z == 0 && x == 0 ? owner.transform.forward : new Vector3(z, 0, x), true))
+                        if (!owner.CanPass(GameManager.Instance.MatchParameters.minPassDistance, vertical == 0 && horizontal == 0 ? owner.transform.forward : new Vector3(vertical, 0, horizontal), true))
                         {
                             owner.BallKickData.ballKickType = BallKickType.shortBall;                            
-                            owner.BallKickData.destination = owner.Position + (z == 0 && x == 0 ? owner.transform.forward : new Vector3(z, 0, x).normalized);
+                            owner.BallKickData.destination = owner.Position + (vertical == 0 && horizontal == 0 ? owner.transform.forward : new Vector3(vertical, 0, horizontal).normalized);
                             owner.BallKickData.power = Mathf.Clamp( Ball.Instance.FindPower(Ball.Instance.Position, owner.BallKickData.destination, GameManager.Instance.MatchParameters.ballArriveVelocity),0, owner.power * GameManager.Instance.MatchParameters.ballKickForce );
                             owner.BallKickData.receiver = null;                            
                         }                        
@@ -226,7 +226,7 @@ namespace States.Player
                         machine.ChangeState<KickBall>();
                         return;
                     }
-                    if (z != 0 || x != 0)
+                    if (vertical != 0 || horizontal != 0)
                     {
                         if (!owner.SteeringBehavioursController.CanSeek)
                         {
@@ -235,12 +235,12 @@ namespace States.Player
                         }
                         // The arrow turns from the player's facing toward the stick direction by a
                         // fraction of Time.deltaTime each frame, rather than snapping to it.
-                        owner.arrow.transform.rotation = Quaternion.Slerp(owner.transform.rotation, Quaternion.LookRotation(new Vector3(z, 0, x), Vector3.up), Time.deltaTime);
-                        owner.SteeringBehavioursController.SteeringTarget = owner.Position + new Vector3(z, 0, x) * GameManager.Instance.MatchParameters.playerContainDistance;
+                        owner.arrow.transform.rotation = Quaternion.Slerp(owner.transform.rotation, Quaternion.LookRotation(new Vector3(vertical, 0, horizontal), Vector3.up), Time.deltaTime);
+                        owner.SteeringBehavioursController.SteeringTarget = owner.Position + new Vector3(vertical, 0, horizontal) * GameManager.Instance.MatchParameters.playerContainDistance;
                         owner.SteeringBehavioursController.LookTarget = owner.SteeringBehavioursController.SteeringTarget;
                         owner.SteeringBehavioursController.MaxSpeed = owner.SprintSpeed;
                     }
-                    else if (z == 0 && x == 0)
+                    else if (vertical == 0 && horizontal == 0)
                     {
                         if (owner.SteeringBehavioursController.CanSeek || owner.SteeringBehavioursController.CanPursuit)
                         {

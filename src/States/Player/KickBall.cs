@@ -15,7 +15,7 @@ namespace States.Player
     /// </summary>
     public class KickBall : State
     {
-        bool canPass;
+        bool hasReleasedBall;
         bool hasKickedTheBall;
 
         public Entities.Player owner { get { return (Entities.Player)machine; } }
@@ -32,7 +32,7 @@ namespace States.Player
                     || owner.CanPass(GameManager.Instance.MatchParameters.minPassDistance, owner.transform.forward))
                 {
                     SoundManager.Instance.PlayBallKickAC();
-                    canPass = true;
+                    hasReleasedBall = true;
                     Ball.Instance.Owner = owner;                        
                     // The receiver gets its own copy of the kick data, so later changes to the
                     // kicker's data do not move the receiver's target.
@@ -48,7 +48,7 @@ namespace States.Player
                 owner.SteeringBehavioursController.StopAllSteeringBehaviours();
                 owner.SteeringBehavioursController.Velocity = UnityEngine.Vector3.zero;
                 owner.Team.SetInControl(owner);
-                canPass = false;
+                hasReleasedBall = false;
                 owner.SteeringBehavioursController.LookTarget = owner.BallKickData.destination;
                 if (owner.Team.IsUserControlled)
                 {
@@ -75,7 +75,7 @@ namespace States.Player
             // Execute keeps placing the ball at the player's feet.
             if (owner.PositionInFrontOfPlayer(owner.BallKickData.destination))
             {                
-                canPass = true;
+                hasReleasedBall = true;
                 SoundManager.Instance.PlayBallKickAC();
                 if (owner.Decision == Decision.pass)
                 {
@@ -110,7 +110,7 @@ namespace States.Player
         public override void Execute()
         {
             base.Execute();
-            if (!canPass)
+            if (!hasReleasedBall)
             {
                 owner.PlaceBallInFrontOfPlayer();
             }

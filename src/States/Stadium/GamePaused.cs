@@ -36,14 +36,14 @@ namespace States.Stadium {
 			// 50% to avoid division by zero.
 			float possessionCount = owner.HomeTeam.BallPossession + owner.AwayTeam.BallPossession;
 			// With 540 home and 360 away counts, away shows 40% and home 60%.
-			int possessionPercentage = possessionCount > 0 ? Mathf.RoundToInt(100 * owner.AwayTeam.BallPossession / possessionCount) : 50;
-			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.awayTeamStats.possession.text = possessionPercentage.ToString() + "%";
+			int awayPossessionPercentage = possessionCount > 0 ? Mathf.RoundToInt(100 * owner.AwayTeam.BallPossession / possessionCount) : 50;
+			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.awayTeamStats.possession.text = awayPossessionPercentage.ToString() + "%";
 			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.awayTeamStats.shots.text = owner.AwayTeam.Shots.ToString();
 			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.awayTeamStats.throwIns.text = owner.AwayTeam.ThrowIns.ToString();
 
 			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.homeTeamStats.cornerKicks.text = owner.HomeTeam.CornerKicks.ToString();
 			// Home is shown as the remainder so both percentages always sum to 100.
-			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.homeTeamStats.possession.text = (100 - possessionPercentage).ToString() + "%";
+			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.homeTeamStats.possession.text = (100 - awayPossessionPercentage).ToString() + "%";
 			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.homeTeamStats.shots.text = owner.HomeTeam.Shots.ToString();
 			GUIManager.Instance.PauseMenuGUI.pauseMenuTeamStats.homeTeamStats.throwIns.text = owner.HomeTeam.ThrowIns.ToString();
 
