@@ -28,7 +28,7 @@ namespace States.GameManager
         {
             base.Enter();
             Managers.SoundManager.Instance.StopGameSoundAC();
-            stadium = Object.Instantiate(owner.Stadium, Vector3.zero, Quaternion.identity) as GameObject;
+            stadium = Object.Instantiate(owner.Stadium, Vector3.zero, Quaternion.identity);
         }
 
         public override void Exit()
@@ -36,7 +36,7 @@ namespace States.GameManager
             base.Exit();
             Managers.SoundManager.Instance.PlayGameSoundAC();
             // stadium is only set in Enter, so Exit relies on Enter having run.
-            Object.Destroy(stadium.gameObject);
+            Object.Destroy(stadium);
             Managers.GUIManager.Instance.GamePausedPanel.SetActive(false);
             Time.timeScale = 1;
         }

@@ -50,7 +50,6 @@ namespace States.GameManager
                 // null.
                 if (DataManager.Instance.UseRandomData)
                 {
-                    int id = DataManager.Instance.Countries[GameManager.Instance.UserControllerOne.selectedCountry].competitions[GameManager.Instance.UserControllerOne.selectedCompetition].teams[GameManager.Instance.UserControllerOne.selectedTeam].id;
                     GUIManager.Instance.PrematchGUI.homeTeamInfoUI.logo.sprite = Resources.Load<Sprite>(DataManager.Instance.Countries[GameManager.Instance.UserControllerOne.selectedCountry].competitions[GameManager.Instance.UserControllerOne.selectedCompetition].teams[GameManager.Instance.UserControllerOne.selectedTeam].logo);
                 }
                 else
@@ -59,12 +58,12 @@ namespace States.GameManager
                 }
 
                 // The formation is looked up by the team's formation value.
-                Formation homeForm = FormationManager.Instance.GetFormation(DataManager.Instance.Countries[GameManager.Instance.UserControllerOne.selectedCountry].competitions[GameManager.Instance.UserControllerOne.selectedCompetition].teams[GameManager.Instance.UserControllerOne.selectedTeam].formation);
+                Formation formation = FormationManager.Instance.GetFormation(DataManager.Instance.Countries[GameManager.Instance.UserControllerOne.selectedCountry].competitions[GameManager.Instance.UserControllerOne.selectedCompetition].teams[GameManager.Instance.UserControllerOne.selectedTeam].formation);
                 // Needs at least 11 children under kickOffRoot. Their child order sets the
                 // position rows, so row r lines up with player r below.
                 for (int r = 0; r < 11; r++)
                 {
-                    GUIManager.Instance.PrematchGUI.homeTeamInfoUI.positions.text += homeForm.kickOffRoot.GetChild(r).name + "\n";
+                    GUIManager.Instance.PrematchGUI.homeTeamInfoUI.positions.text += formation.kickOffRoot.GetChild(r).name + "\n";
                 }
 
                 // The first 11 players are listed as the line-up; a team with fewer than 11
@@ -80,7 +79,6 @@ namespace States.GameManager
                 GUIManager.Instance.PrematchGUI.awayTeamInfoUI.name.text = DataManager.Instance.Countries[GameManager.Instance.UserControllerOne.selectedCountry].competitions[GameManager.Instance.UserControllerOne.selectedCompetition].teams[GameManager.Instance.UserControllerOne.selectedTeam].name;
                 if (DataManager.Instance.UseRandomData)
                 {
-                    int id = DataManager.Instance.Countries[GameManager.Instance.UserControllerOne.selectedCountry].competitions[GameManager.Instance.UserControllerOne.selectedCompetition].teams[GameManager.Instance.UserControllerOne.selectedTeam].id;
                     GUIManager.Instance.PrematchGUI.awayTeamInfoUI.logo.sprite = Resources.Load<Sprite>(DataManager.Instance.Countries[GameManager.Instance.UserControllerOne.selectedCountry].competitions[GameManager.Instance.UserControllerOne.selectedCompetition].teams[GameManager.Instance.UserControllerOne.selectedTeam].logo);
                 }
                 else
@@ -89,10 +87,10 @@ namespace States.GameManager
                 }
 
                 // Same formation lookup as the home branch, applied to the away panel.
-                Formation homeForm = FormationManager.Instance.GetFormation(DataManager.Instance.Countries[GameManager.Instance.UserControllerOne.selectedCountry].competitions[GameManager.Instance.UserControllerOne.selectedCompetition].teams[GameManager.Instance.UserControllerOne.selectedTeam].formation);
+                Formation formation = FormationManager.Instance.GetFormation(DataManager.Instance.Countries[GameManager.Instance.UserControllerOne.selectedCountry].competitions[GameManager.Instance.UserControllerOne.selectedCompetition].teams[GameManager.Instance.UserControllerOne.selectedTeam].formation);
                 for (int r = 0; r < 11; r++)
                 {
-                    GUIManager.Instance.PrematchGUI.awayTeamInfoUI.positions.text += homeForm.kickOffRoot.GetChild(r).name + "\n";
+                    GUIManager.Instance.PrematchGUI.awayTeamInfoUI.positions.text += formation.kickOffRoot.GetChild(r).name + "\n";
                 }
 
                 for (int r = 0; r < 11; r++)
@@ -109,7 +107,6 @@ namespace States.GameManager
                 GUIManager.Instance.PrematchGUI.homeTeamInfoUI.name.text = DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].name;
                 if (DataManager.Instance.UseRandomData)
                 {
-                    int id = DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].id;
                     GUIManager.Instance.PrematchGUI.homeTeamInfoUI.logo.sprite = Resources.Load<Sprite>(DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].logo);
                 }
                 else
@@ -117,10 +114,10 @@ namespace States.GameManager
                     GUIManager.Instance.PrematchGUI.homeTeamInfoUI.logo.sprite = Resources.Load<Sprite>("Logos/" + DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].name);
                 }
 
-                Formation homeForm = FormationManager.Instance.GetFormation(DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].formation);
+                Formation formation = FormationManager.Instance.GetFormation(DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].formation);
                 for (int r = 0; r < 11; r++)
                 {
-                    GUIManager.Instance.PrematchGUI.homeTeamInfoUI.positions.text += homeForm.kickOffRoot.GetChild(r).name + "\n";
+                    GUIManager.Instance.PrematchGUI.homeTeamInfoUI.positions.text += formation.kickOffRoot.GetChild(r).name + "\n";
                 }
 
                 for (int r = 0; r < 11; r++)
@@ -133,7 +130,6 @@ namespace States.GameManager
                 GUIManager.Instance.PrematchGUI.awayTeamInfoUI.name.text = DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].name;
                 if (DataManager.Instance.UseRandomData)
                 {
-                    int id = DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].id;
                     GUIManager.Instance.PrematchGUI.awayTeamInfoUI.logo.sprite = Resources.Load<Sprite>(DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].logo);
                 }
                 else
@@ -141,10 +137,10 @@ namespace States.GameManager
                     GUIManager.Instance.PrematchGUI.awayTeamInfoUI.logo.sprite = Resources.Load<Sprite>("Logos/" + DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].name);
                 }
 
-                Formation homeForm = FormationManager.Instance.GetFormation(DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].formation);
+                Formation formation = FormationManager.Instance.GetFormation(DataManager.Instance.Countries[GameManager.Instance.UserControllerTwo.selectedCountry].competitions[GameManager.Instance.UserControllerTwo.selectedCompetition].teams[GameManager.Instance.UserControllerTwo.selectedTeam].formation);
                 for (int r = 0; r < 11; r++)
                 {
-                    GUIManager.Instance.PrematchGUI.awayTeamInfoUI.positions.text += homeForm.kickOffRoot.GetChild(r).name + "\n";
+                    GUIManager.Instance.PrematchGUI.awayTeamInfoUI.positions.text += formation.kickOffRoot.GetChild(r).name + "\n";
                 }
 
                 for (int r = 0; r < 11; r++)

@@ -59,11 +59,10 @@ namespace States.Player
                 if (Vector3.Dot(owner.Team.Goal.transform.forward, (Entities.Ball.Instance.Position - owner.Team.Goal.Position).normalized) > 0f)
                 {
                         Vector3 target = owner.GetRearInterPoseTarget();
-                        Vector3 dif = Entities.Ball.Instance.Position - target;
                         // The target sits keeperInterposeDist from the rear interpose point toward
                         // the ball: with the point at the origin, the ball at (10,0,0) and a
                         // distance of 2, it is (2,0,0).
-                        owner.SteeringBehavioursController.SteeringTarget = target + dif.normalized * (float)GameManager.Instance.MatchParameters.keeperInterposeDist;
+                        owner.SteeringBehavioursController.SteeringTarget = target + (Entities.Ball.Instance.Position - target).normalized * GameManager.Instance.MatchParameters.keeperInterposeDist;
                         owner.SteeringBehavioursController.CanArrive = true;
                         owner.SteeringBehavioursController.ArriveWeight = 1.0f;
                 }

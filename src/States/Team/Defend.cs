@@ -112,11 +112,11 @@ namespace States.Team
 
 			// Home positions are copied from the inGame markers after the roots move, so they
 			// follow the shifted formation in the same frame.
-			owner.Players.ForEach(new System.Action<Player>(x =>
+			owner.Players.ForEach(x =>
 				{
 					x.HomePosition = x.FormationPositions.inGame.transform.position;
 				}		
-			));
+			);
 
 			// Targets and the closest player need the fresh home positions, so these calls come
 			// last.

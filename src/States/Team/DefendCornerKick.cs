@@ -27,11 +27,11 @@ namespace States.Team
 				owner.Players[i].Position = owner.Players[i].HomePosition;
 			}
 
-			owner.Players.ForEach(new System.Action<Player>(x =>
+			owner.Players.ForEach(x =>
 				{
 					x.ChangeState<States.Player.Idle>();
 				}		
-			));
+			);
 		}
 
 		override public void CustomExecute()

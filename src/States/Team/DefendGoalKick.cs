@@ -24,11 +24,11 @@ namespace States.Team
 		{
 			base.Enter();
 
-			owner.Players.ForEach(new System.Action<Player>(x =>
+			owner.Players.ForEach(x =>
 				{
 					x.ChangeState<States.Player.Idle>();
 				}		
-			));
+			);
 
 			// Same fixed spacing that Defend uses while a keeper holds the ball: 30 from the
 			// opposing goal, then 15 and 15 behind each earlier line.
@@ -38,20 +38,20 @@ namespace States.Team
 
 			// Home positions have to be read after the roots move, and before targets are updated
 			// and players are teleported.
-			owner.Players.ForEach(new System.Action<Player>(x =>
+			owner.Players.ForEach(x =>
 				{
 					x.HomePosition = x.FormationPositions.inGame.transform.position;
 				}		
-			));
+			);
 
 			owner.UpdateTargetsOfWaitingPlayers();
 
 			// Players are put straight onto their home spots rather than walking there.
-			owner.Players.ForEach(new System.Action<Player>(x =>
+			owner.Players.ForEach(x =>
 				{
 					x.Position = x.HomePosition;
 				}		
-			));
+			);
 		}
 
 		override public void CustomExecute()

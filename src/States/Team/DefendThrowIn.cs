@@ -42,11 +42,11 @@ namespace States.Team
 			owner.Players.OrderBy(x => Vector3.Distance(x.Position, Ball.Instance.OldPosition)).ToList().
 				Find(x =>(x.Position != positions[0]) && x.Position != positions[1] && x.Position != positions[2] && x.matchRole != Role.gk).Position = positions[2];
 
-			owner.Players.ForEach(new System.Action<Player>(x =>
+			owner.Players.ForEach(x =>
 				{
 					x.ChangeState<States.Player.Idle>();
 				}		
-			));
+			);
 
 		}
 

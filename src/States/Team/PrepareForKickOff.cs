@@ -31,11 +31,11 @@ namespace States.Team
 			// Short pause, in seconds, that starts once every player on both teams has reached
 			// their target.
 			waitTime = 0.1f;
-			owner.Players.ForEach(new System.Action<Player>(x =>
+			owner.Players.ForEach(x =>
 				{
 					x.Position = x.HomePosition = x.FormationPositions.kickOff.transform.position;
 				
-				}));
+				});
 
 			owner.Players.ForEach(x => x.ChangeState<States.Player.Idle>());
 
