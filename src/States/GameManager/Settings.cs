@@ -18,8 +18,6 @@ namespace States.GameManager
         {
             base.Enter();
 
-            #region Changed these to work with the new version.
-
             // Exactly one checkmark is shown per group; the "aboveNormal" toggle stands for hard
             // difficulty.
             if (owner.Settings.difficulty == Enums.Difficulty.easy)
@@ -60,7 +58,6 @@ namespace States.GameManager
                 GUIManager.Instance.SettingUI.halfLengthToggles.belowNormal.cherkmark.gameObject.SetActive(false);
                 GUIManager.Instance.SettingUI.halfLengthToggles.normal.cherkmark.gameObject.SetActive(false);
             }
-            #endregion
             GUIManager.Instance.SettingUI.soundToggle.isOn = owner.Settings.sound;
             GUIManager.Instance.SettingsMenuPanel.SetActive(true);
         }
