@@ -39,10 +39,10 @@ public class CameraController : MonoBehaviour
         // The camera starts distance units along x with the ball's z, keeping its current height.
         transform.position = new Vector3(this.distance, transform.position.y, target.position.z);
         startPos = transform.position;
-        this.toTargert = target.transform.position - transform.position;
+        this.toTargert = target.position - transform.position;
         // This overwrites the direction just computed, so the camera looks at the ball's position
         // flattened to height 0.
-        this.toTargert = target.transform.position;
+        this.toTargert = target.position;
         this.toTargert.y = 0;
         transform.LookAt(toTargert);
         wantedHeight = this.height;
@@ -56,7 +56,7 @@ public class CameraController : MonoBehaviour
             // The x offset keeps the camera to one side of the ball; for example, ball x 5 with
             // distance 20 gives 25 before the clamp.
             transformXPos = Mathf.Clamp(target.position.x + this.distance, minXpos, maxXPos);
-            transformZPos = Mathf.Clamp(target.transform.position.z, minZpos, maxZPos);
+            transformZPos = Mathf.Clamp(target.position.z, minZpos, maxZPos);
             // Lerp by deltaTime times speed moves a fraction of the remaining gap each frame, so
             // the camera slows as it closes in; a step over 1 is clamped to an instant snap.
             transform.position = Vector3.Lerp(transform.position, new Vector3(transformXPos, wantedHeight, transformZPos), Time.deltaTime * cameraFollowSpeed);

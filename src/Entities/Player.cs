@@ -589,9 +589,7 @@ namespace Entities {
 		{
 			// Returns the first teammate in list order that can score, not the best one. CanScore
 			// on each teammate overwrites that teammate's own ballKickData.
-			Player bestSupportPlayer			= Team.Players.Where(x => x.CanScore()).FirstOrDefault();
-
-			return bestSupportPlayer;
+			return Team.Players.Where(x => x.CanScore()).FirstOrDefault();
 		}
 
 		public Player FindRandomPlayer(float minRange, float maxRange)

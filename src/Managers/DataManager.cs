@@ -68,8 +68,7 @@ namespace Managers
                 _formatter.Binder = new SettingsBinder();
                 // The stream is closed on leaving the try, also when Deserialize throws.
                 using FileStream _fileStream = File.Open("Saves/settings.binary", FileMode.Open);
-                Settings _settings = (Settings)_formatter.Deserialize(_fileStream);
-                return _settings;
+                return (Settings)_formatter.Deserialize(_fileStream);
             }
             catch
             {
@@ -104,8 +103,7 @@ namespace Managers
         /// </summary>
         public void GenerateRandomData(Range countriesRange, Range competitionsRange, Range teamsRange)
         {
-            int _limit;
-            _limit = UnityEngine.Random.Range(countriesRange.min, countriesRange.max);
+            int _limit = UnityEngine.Random.Range(countriesRange.min, countriesRange.max);
             for (int _counter = 0; _counter < _limit; _counter++)
             {
                 // The loop counter becomes the country id, so ids run from 0 in creation order.

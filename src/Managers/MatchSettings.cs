@@ -19,10 +19,9 @@ namespace Managers
         }
         public override string ToString()
         {
-            return string.Format("Match Difficulty: " + this.difficulty.ToString()
+            return "Match Difficulty: " + this.difficulty
                 + "\nHalf Length: " + this.halfLength
-                + "\nMatch Match Type: " + this.matchType.ToString()
-                );
+                + "\nMatch Match Type: " + this.matchType;
         }
     }
 }

@@ -31,12 +31,10 @@ namespace Managers
 
         public override string ToString()
         {
-            // The string is already built by concatenation, so string.Format only receives a
-            // finished text with no placeholders.
-            return string.Format("\nIs Controlling Team : " + isControllingTeam
+            return "\nIs Controlling Team : " + isControllingTeam
                 + "\nSide : " + side
                 + "\nControlling Device :" + controllingDevice
-                + "\nControlling Device ID : " + deviceID);
+                + "\nControlling Device ID : " + deviceID;
         }
     }
 }

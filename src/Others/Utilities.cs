@@ -111,12 +111,12 @@ namespace Others
         }
 
         /// <summary>
-        /// Projects point onto the line from→target. Vector3.Angle returns degrees, so the constant
-        /// converts to radians. The result may lie past target or behind from.
+        /// Projects point onto the line from→target. Vector3.Angle returns degrees, so Deg2Rad
+        /// converts them to radians. The result may lie past target or behind from.
         /// </summary>
         public static Vector3 OrthPoint(Vector3 from, Vector3 target, Vector3 point)
         {
-            return from + (target - from).normalized * (Vector3.Distance(from, point) * Mathf.Cos((0.0174532925f) * (Vector3.Angle(target - from, point - from))));
+            return from + (target - from).normalized * (Vector3.Distance(from, point) * Mathf.Cos(Mathf.Deg2Rad * (Vector3.Angle(target - from, point - from))));
         }
 
         /// <summary>
