@@ -55,7 +55,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool outsideScene)
@@ -108,8 +107,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (req.required0 != null && !req.required0.IsAbstract && GetComponent(req.required0) == null)
-                    AddComponent(req.required0);
+                if (req.requiredType != null && !req.requiredType.IsAbstract && GetComponent(req.requiredType) == null)
+                    AddComponent(req.requiredType);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -147,8 +146,6 @@ namespace UnityEngine
         public string tag { get => go.tag; set => go.tag = value; }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
 
         // Called once when the component wakes in the scene (engine components only).
         internal virtual void OnEngineAwake() { }
@@ -184,7 +181,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Quaternion localRotation { get => localRot; set => localRot = value; }
-        public Vector3 localScale { get => localScl; set => localScl = value; }
 
         public Vector3 position
         {
@@ -201,8 +197,6 @@ namespace UnityEngine
         public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
 
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
@@ -216,8 +210,6 @@ namespace UnityEngine
         public Transform parent { get => parentT; set => SetParent(value, true); }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-
-        public void SetParent(Transform p) => SetParent(p, true);
 
         // worldPositionStays keeps the world pose; otherwise the local pose is kept.
         public void SetParent(Transform p, bool worldPositionStays)
@@ -423,8 +415,6 @@ namespace UnityEngine
         // The scaled time of this frame (the fixed step inside FixedUpdate and the physics messages).
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        // Scaled seconds since the start (the fixed-step time inside FixedUpdate).
-        public static float time => (float)(inFixedStep ? fixedNow : now);
         public static float timeScale { get; set; } = 1f;
 
         internal static void BeginFrame(float unscaled)
@@ -463,8 +453,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type required0;
-        public RequireComponent(Type requiredComponent) { required0 = requiredComponent; }
+        public Type requiredType;
+        public RequireComponent(Type requiredComponent) { requiredType = requiredComponent; }
     }
 
     // The player's part: the scene, the frame loop, and the host's controls.
@@ -477,7 +467,6 @@ namespace UnityEngine
         static readonly List<GameObject> prefabs = new List<GameObject>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static int frameCount;
-        static double unscaledNow;
 
         public static void Reset()
         {
@@ -491,7 +480,6 @@ namespace UnityEngine
             prefabs.Clear();
             pendingDestroy.Clear();
             frameCount = 0;
-            unscaledNow = 0;
             Time.Reset();
             Input.HostReset();
             Physics.Reset();
@@ -528,7 +516,6 @@ namespace UnityEngine
         public static void Frame()
         {
             frameCount++;
-            unscaledNow += FrameTime;
             Input.BeginFrame();
             Time.BeginFrame(FrameTime);
             List<MonoBehaviour> scripts = SceneComponents<MonoBehaviour>().ToList();

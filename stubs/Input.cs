@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow, Mouse0, Mouse1, Mouse2
+        None, Escape
     }
 
     public static class Input

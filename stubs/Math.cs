@@ -95,7 +95,6 @@ namespace UnityEngine
         // Rotates z degrees about z, then x about x, then y about y.
         public static Quaternion Euler(float x, float y, float z) =>
             AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
         // The rotation whose forward (z) is along `forward` and whose up is as close to `upwards` as it can be.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -209,7 +208,6 @@ namespace UnityEngine
         public const float Rad2Deg = 180f / PI;
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Cos(float f) => (float)Math.Cos(f);
@@ -217,7 +215,6 @@ namespace UnityEngine
         public static float Max(float a, float b) => a > b ? a : b;
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
     }
 

@@ -107,7 +107,7 @@ namespace UnityEngine
         internal AudioClip() { }
 
         // Seconds.
-        public float length { get; internal set; } = 1f;
+        public float length { get; } = 1f;
     }
 
     public class Material : Object
@@ -143,11 +143,6 @@ namespace UnityEngine
                 }
                 return materialValue;
             }
-            set
-            {
-                materialValue = value;
-                ownMaterial = true;
-            }
         }
     }
 
@@ -172,7 +167,7 @@ namespace UnityEngine
         [SerializeField] bool loopValue;
         [SerializeField] bool playOnAwakeValue = true;
         [SerializeField] float volumeValue = 1f;
-        float position;
+        float time;
 
         public AudioClip clip { get => clipValue; set => clipValue = value; }
         public bool loop { get => loopValue; set => loopValue = value; }
@@ -183,14 +178,14 @@ namespace UnityEngine
 
         public void Play()
         {
-            position = 0f;
+            time = 0f;
             isPlaying = clipValue != null;
         }
 
         public void Stop()
         {
             isPlaying = false;
-            position = 0f;
+            time = 0f;
         }
 
         internal override void OnEngineAwake()
@@ -209,11 +204,11 @@ namespace UnityEngine
                 Stop();
                 return;
             }
-            position += dt;
-            if (position >= clipValue.length)
+            time += dt;
+            if (time >= clipValue.length)
             {
                 if (loopValue && clipValue.length > 0f)
-                    position %= clipValue.length;
+                    time %= clipValue.length;
                 else
                     Stop();
             }

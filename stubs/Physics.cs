@@ -27,9 +27,6 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
 
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-
         // Applied at the next physics step.
         public void AddForce(Vector3 f, ForceMode mode)
         {
@@ -267,11 +264,6 @@ namespace UnityEngine
     {
         // Layer names by index; the rest are unnamed.
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Ground" };
-
-        int maskValue;
-
-        public static implicit operator int(LayerMask mask) => mask.maskValue;
-        public static implicit operator LayerMask(int mask) => new LayerMask { maskValue = mask };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
 
