@@ -70,7 +70,7 @@ namespace Host
             // Attacking: midfield line = ball + a (toward goal attacked), attackers = midfield + b ahead,
             // defenders = midfield + c back. Defending: attackers = ball + a back toward the own goal,
             // midfield = attackers + b back, defenders = midfield + c back.
-            var d = new FormationTacticsComponentsDistanceParameters
+            t.formationTacticsComponentDistances = new FormationTacticsComponentsDistanceParameters
             {
                 fastAttackingComponentParameters = D(5, 20, 20),
                 normalAttackingComponentParameters = D(0, 17, 22),
@@ -79,7 +79,6 @@ namespace Host
                 normalDefendingComponentParameters = D(5, 15, 15),
                 deepDefendingComponentParameters = D(8, 15, 15),
             };
-            t.formationTacticsComponentDistances = d;
             p.formationTacticsParameters = t;
             return p;
         }

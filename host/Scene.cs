@@ -2,7 +2,8 @@
 // serialized field values that the menu scripts look up (GameManager with its menu Animator,
 // GUIManager with every panel and UI field, DataManager, FormationManager, SoundManager,
 // JoyStickManager, InputController, Achievements, the touch buttons), as the Unity player would
-// load them from the scene file that the first commit lacks. The match prefabs come from MatchScene.
+// load them from the game's scene file, which does not come with the scripts. The match prefabs come
+// from MatchScene.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

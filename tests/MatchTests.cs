@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The match jobs, started through the menus as a user starts them. The coin toss is set so
+    /// Match play, started through the menus as a user starts them. The coin toss is set so
     /// the home team kicks off; set pieces and goals are set up by putting the loose ball over a
     /// line right after a kick, when the team of the kicker is in control.
     /// </summary>
@@ -37,7 +37,7 @@ namespace Tests
         /// <summary>Runs tenths of a second (or frames) until the condition holds; false after the limit.</summary>
         bool Until(Func<bool> condition, float seconds = 8f, Action each = null, bool everyFrame = false)
         {
-            for (float t = 0; t < seconds; t += everyFrame ? 1f / 30 : 0.1f)
+            for (float t = 0; t < seconds; t += everyFrame ? EngineHost.FrameTime : 0.1f)
             {
                 if (condition()) return true;
                 Run(everyFrame ? "wait 0.03" : "wait 0.1");
@@ -151,7 +151,7 @@ namespace Tests
             Assert.Equal("DefendThrowIn", State(Home));
             Assert.Equal((1, 0), (Away.ThrowIns, Home.ThrowIns));
             Player taker = Away.ControllingPlayer;
-            Assert.Equal(-34f, MathF.Round(taker.Position.x));
+            Assert.Equal(-Host.MatchScene.HalfWidth, MathF.Round(taker.Position.x));
             var home = new List<string>();
             Assert.True(Until(() => Stadium.MatchStatus == MatchStatus.on && Ball.Instance.RigidbodyComponent().velocity.magnitude > 1f, 10f, () => home.Add(State(Home)), true));
             Assert.True(Until(() => State(Away) == "Attack" || State(Away) == "Defend", 1f, () => home.Add(State(Home)), true));

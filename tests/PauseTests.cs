@@ -26,7 +26,7 @@ public class PauseTests : GameTest
 
     static (int, int, int) Counts => (PlayerPrefs.GetInt("Goal"), PlayerPrefs.GetInt("Win"), PlayerPrefs.GetInt("Day"));
 
-    static Team Side(string side) => side == "Home" ? Stadium.HomeTeam : Stadium.AwayTeam;
+    static Team TeamOf(string side) => side == "Home" ? Stadium.HomeTeam : Stadium.AwayTeam;
 
     // A click on a squad row, e.g. "HomeFirstEleven2".
     static string Pick(string row) => GM + "Process" + row[..4] + "TeamManagementPlayerSelectonCustomToggles " + row;
@@ -73,7 +73,7 @@ public class PauseTests : GameTest
         Assert.Equal(100, new[] { "Home", "Away" }.Sum(s => int.Parse(Shown(s + "Stats/Possession").TrimEnd('%'))));
         foreach (string side in new[] { "Home", "Away" })
         {
-            Team team = Side(side);
+            Team team = TeamOf(side);
             Assert.Contains($"{side}Logo: image {team.Logo.name}\nCanvas/GamePaused/{side}Name: {team.Name}\n", Screen);
             Assert.Equal($"{team.Shots} {team.CornerKicks} {team.ThrowIns}", Shown(side + "Stats/", "Shots", "CornerKicks", "ThrowIns"));
             Player p = team.Players[10];
